@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no code of its own.
+/// </summary>
+public class CarController : MonoBehaviour {
+}

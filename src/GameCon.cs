@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class GameCon {
+
+    public delegate void Foo0 ();
+
+    /// <summary>
+    /// The name is used only in the log, printed when show is positive.
+    /// </summary>
+    public static void Start (Foo0 foo, string name, int show)
+    {
+        if (show>0) Debug.Log ("GameCon.Start() Starting " + name + "...");
+
+        foo ();
+    }
+}
