@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public enum AutoPointerState { Init, Show, Hide, Hold };
+public enum AutoPointerState { Init, Show, Hide, Hold, Off, Start, Stay, End };
 
 [Serializable]
 public class AutoPointerItem

@@ -7,7 +7,7 @@ public class GameCon {
     /// <summary>
     /// The name is used only in the log, printed when show is positive.
     /// </summary>
-    public static void Start (Foo0 foo, string name, int show)
+    public static void Start (Foo0 foo, string name, int show = 1)
     {
         if (show>0) Debug.Log ("GameCon.Start() Starting " + name + "...");
 

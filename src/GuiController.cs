@@ -414,7 +414,7 @@ public class GuiController: MonoBehaviour {
 
 	public void updateInputs(AutoActions actions) {
 		// While any dialog is open, no pointer input reaches the dashboard or the world.
-		if (gd.book.state != DialogState.None) {
+		if (gd.book.state != DiaBook.Closed) {
 			return;
 		}
 

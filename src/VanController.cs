@@ -1,0 +1,6 @@
+/// <summary>
+/// A van is driven as a small vehicle is.
+/// </summary>
+public class VanController : MiniController 
+{
+}
