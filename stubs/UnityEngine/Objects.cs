@@ -144,6 +144,13 @@ namespace UnityEngine
 			return null;
 		}
 
+		public T[] GetComponents<T>()
+		{
+			List<T> list = new List<T>();
+			foreach (Component c in comps) if (c is T && !c.destroyed) list.Add((T)(object)c);
+			return list.ToArray();
+		}
+
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>();
@@ -194,13 +201,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>An active object by name, or by a path that matches the end of its hierarchy path.</summary>
-		public static GameObject Find(string path)
+		public static GameObject Find(string path) { return Find(path, true); }
+
+		internal static GameObject Find(string path, bool activeOnly)
 		{
 			bool rooted = path.StartsWith("/");
 			string p = rooted ? path.Substring(1) : path;
 			foreach (GameObject go in Player.Objects())
 			{
-				if (!go.activeInHierarchy) continue;
+				if (activeOnly && !go.activeInHierarchy) continue;
 				if (p.IndexOf('/') < 0 && !rooted) { if (go.name == p) return go; continue; }
 				string full = go.Path();
 				if (full == p || (!rooted && full.EndsWith("/" + p))) return go;

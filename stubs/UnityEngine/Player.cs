@@ -23,6 +23,9 @@ namespace UnityEngine
 		public static bool quit;
 
 		internal static List<GameObject> Objects() { return objects; }
+
+		/// <summary>For the host: a scene object by name or path, inactive ones too.</summary>
+		public static GameObject Find(string path) { return GameObject.Find(path, false); }
 		internal static List<MonoBehaviour> Behaviours() { return behaviours; }
 
 		/// <summary>Drops the whole scene and starts an empty one at time 0.</summary>
@@ -476,6 +479,10 @@ namespace UnityEngine
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
 		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
-		public static void LogException(Exception e) { Write("Exception: " + e); }
+		public static void LogException(Exception e)
+		{
+			string[] stack = (e.StackTrace ?? string.Empty).Split('\n');
+			Write("Exception: " + e.GetType().Name + ": " + e.Message + (stack.Length > 0 ? "\n" + stack[0] : ""));
+		}
 	}
 }
