@@ -322,6 +322,7 @@ public static class GameScene
 		ac.shadows.s1.pos = new Vector3(0, 0, half * 0.5f);
 		ac.shadows.s2.pos = new Vector3(0, 0, -half * 0.5f);
 		ac.banner.enabled = spec.name == "VanGreen";
+		ac.direction.canChange = true;
 
 		Transform shadow = Obj("Shadow", t, Vector3.zero).transform;
 		Sprite("S1", shadow, Vector3.zero);
@@ -471,7 +472,7 @@ public static class GameScene
 		SpriteRenderer[] rings = new SpriteRenderer[keys.Length];
 		for (int i = 0; i < keys.Length; i++)
 		{
-			GameObject ic = Icon("Icon" + keys[i], "Icon" + keys[i], left, G(-8.2f, 4f - 1.1f * i), new Vector3(1, 1, 0.02f));
+			GameObject ic = Icon("Icon" + keys[i], "Icon" + keys[i], left, G(-8.2f + 1.1f * i, 4.4f), new Vector3(1, 1, 0.02f));
 			rings[i] = Sprite("Ring", ic.transform, Vector3.zero);
 		}
 		GuiSprites s = gui.sprites;
@@ -776,14 +777,14 @@ public static class GameScene
 		ci.coinEffect = Effect("CoinEffect");
 		ci.coinSound = Obj("CoinSound", items.transform, Vector3.zero).AddComponent<AudioSource>();
 		ci.itemText = Text("ItemsLeft", items.transform, Vector3.zero, "", 0.3f);
-		ci.itemText.transform.position = G(-6f, 4.4f);
+		ci.itemText.transform.position = G(-5.5f, 3.2f);
 		// The item icon keeps to a place of its own: its trigger would touch the GUI's buttons.
 		ci.SearchItemGUI = Obj("SearchItemGUI", null, new Vector3(0, GuiY + 1000, 0));
 		ci.GUICamera = guiCam;
 		ci.itemNeedle = needle;
 		ci.rewardScreenPrefab = RewardScreenPrefab();
 
-		GameObject gift = Icon("CarGift", "CarGift", null, G(-4.5f, 4.4f), new Vector3(1, 1, 0.02f));
+		GameObject gift = Icon("CarGift", "CarGift", null, G(-8.2f, 3.2f), new Vector3(1, 1, 0.02f));
 		CarGift cg = gift.AddComponent<CarGift>();
 		cg.giftText = Text("Text", gift.transform, new Vector3(0, -0.8f, 0), "", 0.3f);
 		cg.giftText.gameObject.SetActive(false);

@@ -16,6 +16,8 @@ public static class Host
 	{
 		string[] w = line.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) { Player.Frame(); return null; }
+		// A path may hold spaces ("Main Camera"): it runs to the end, or up to the last word.
+		string path = string.Join(" ", w, 1, w.Length - 1), head = string.Join(" ", w, 1, Math.Max(0, w.Length - 2));
 		switch (w[0])
 		{
 			case "frames": Player.Frames(int.Parse(w[1])); return null;
@@ -24,11 +26,11 @@ public static class Host
 			case "release": Input.ReleaseKey(Key(w[1])); return null;
 			case "touch": Input.TouchAt(new Vector2(F(w[1]), F(w[2]))); return null;
 			case "lift": Input.Lift(); return null;
-			case "tap": return Tap(w[1]);
-			case "call": return Call(w[1], w[2]);
-			case "drag": return Drag(w[1], F(w[2]));
+			case "tap": return Tap(path);
+			case "call": return Call(head, w[w.Length - 1]);
+			case "drag": return Drag(head, F(w[w.Length - 1]));
 			case "resize": Player.Resize(int.Parse(w[1]), int.Parse(w[2])); return null;
-			case "show": return Show(w[1]);
+			case "show": return Show(path);
 		}
 		return "unknown command: " + w[0];
 	}
@@ -101,6 +103,8 @@ public static class Host
 		if (tm != null) sb.AppendLine("  text \"" + tm.text + "\"");
 		Renderer r = go.GetComponent<Renderer>();
 		if (r != null) sb.AppendLine("  renderer enabled " + r.enabled + (r is SpriteRenderer ? ", colour " + ((SpriteRenderer)r).color : ""));
+		foreach (Behaviour b in go.GetComponents<Behaviour>())
+			if (!(b is MonoBehaviour)) sb.AppendLine("  " + b.GetType().Name + " enabled " + b.enabled + (b is AudioSource ? ", playing " + ((AudioSource)b).isPlaying : ""));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
 			sb.AppendLine("  " + mb.GetType().Name);

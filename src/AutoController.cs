@@ -753,10 +753,10 @@ if (ad > 0f) {
     {
         RaycastHit hitinfo;
         Transform tr = gob.transform;
-        // Casts down from height 500 over 1000 units on all layers, then levels the car's heading
-        // and drops it onto the first surface hit, which can be its own collider.
+        // Casts down from height 500 over 1000 units on the structure layers but the cars', then
+        // levels the car's heading and drops it onto the first surface hit below.
         Ray ray = new Ray(new Vector3(tr.position.x, 500f, tr.position.z), Vector3.down);
-        bool hit = Physics.Raycast(ray, out hitinfo, 1000f);
+        bool hit = Physics.Raycast(ray, out hitinfo, 1000f, LayerMasks.iStructureNotCar);
         if (hit)
         {
             Vector3 look = new Vector3(tr.forward.x, 0f, tr.forward.z).normalized;

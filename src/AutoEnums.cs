@@ -29,8 +29,8 @@ public struct AutoActionItem
 public enum AutoDirections
 {
 
-	Left,
-	Straight,
-	Right
+	Left = -1,
+	Straight = 0,
+	Right = 1
 
 }
