@@ -65,13 +65,14 @@ public class Scoring
     #region Intern Functions
 
     /// <summary>
-    /// Linear scan returning the first prize in the given state, or null when all eight are busy.
+    /// Linear scan returning the first prize in the given state that is not armed yet, or null when
+    /// all eight are busy.
     /// </summary>
     static Prize findPrize (PrizeState state)
     {
         foreach (Prize prize in prizes)
         {
-            if (prize.state == state) return prize;
+            if (prize.state == state && !prize.stateChange) return prize;
         }
         return null;
     }
@@ -106,6 +107,7 @@ public class Scoring
     public static void updateFrame()
     {
         score.update();
+        foreach (Prize prize in prizes) prize.update();
     }
 
     /// <summary>

@@ -30,6 +30,13 @@ public class Play
 
 	public void Do(params string[] commands) { foreach (string c in commands) Host.Run(c); }
 	public void Frames(int n) { Player.Frames(n); }
+
+	/// <summary>Runs frames until the condition holds; fails after the given number.</summary>
+	public void Until(Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++) Player.Frame();
+		Assert.True(done(), "the awaited state did not come within " + maxFrames + " frames");
+	}
 	public T Get<T>(string path) { return Player.Find(path).GetComponent<T>(); }
 	public GameObject Find(string path) { return Player.Find(path); }
 	public CarsController Cars { get { return Get<CarsController>("Game"); } }
