@@ -53,8 +53,11 @@ public static class GameScene
 		main.transform.rotation = Quaternion.Euler(10, 0, 0);
 		main.farClipPlane = 400f;
 		Camera sky = Cam("SkyCamera", Vector3.zero, 60f);
-		// Wide enough that the depth-1 plane spans the 17.8 x 10 units the GUI code lays out in.
-		Camera guiCam = Cam("GuiCamera", new Vector3(0, GuiY, 0), 2f * Mathf.Atan(5f) * Mathf.Rad2Deg);
+		// Orthographic, 10 units high: the GUI code lays out in 17.8 x 10 units (8.9 at 16:9) at
+		// depth 1, and casts only 2 units for dialog buttons.
+		Camera guiCam = Cam("GuiCamera", new Vector3(0, GuiY, 0), 60f);
+		guiCam.orthographic = true;
+		guiCam.orthographicSize = 5f;
 		guiCam.farClipPlane = 100f;
 		Camera touchCam = Cam("TouchCamera", new Vector3(0, GuiY + 2000, 0), 60f);
 
@@ -343,8 +346,9 @@ public static class GameScene
 		ac.wheels.turn = new GameObject[] { w[0], w[1] };
 		ac.wheels.roll = w;
 
+		// The vehicle's trigger volume: taps and probes pass through it.
 		GameObject trig = Obj("Trigger", t, Vector3.zero);
-		trig.layer = LayerMask.NameToLayer("Trigger");
+		trig.layer = LayerMask.NameToLayer("Ignore Raycast");
 		trig.tag = spec.type == AutoType.Bus ? "TriggerBus" : "TriggerMini";
 		Box(trig, new Vector3(0, 0.7f, 0), new Vector3(spec.width + 0.2f, 1.2f, spec.length + 0.2f), true);
 		trig.AddComponent<AutoTrigger>().ac = ac;

@@ -102,7 +102,7 @@ public static class Host
 		TextMesh tm = go.GetComponent<TextMesh>();
 		if (tm != null) sb.AppendLine("  text \"" + tm.text + "\"");
 		Renderer r = go.GetComponent<Renderer>();
-		if (r != null) sb.AppendLine("  renderer enabled " + r.enabled + (r is SpriteRenderer ? ", colour " + ((SpriteRenderer)r).color : ""));
+		if (r != null) sb.AppendLine("  renderer enabled " + r.enabled + (r is SpriteRenderer ? ", colour " + ((SpriteRenderer)r).color + ", sprite " + ((SpriteRenderer)r).sprite : ""));
 		foreach (Behaviour b in go.GetComponents<Behaviour>())
 			if (!(b is MonoBehaviour)) sb.AppendLine("  " + b.GetType().Name + " enabled " + b.enabled + (b is AudioSource ? ", playing " + ((AudioSource)b).isPlaying : ""));
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
