@@ -669,7 +669,8 @@ public static class GameScene
 	static void Area(Transform parent, string name, params int[] ns)
 	{
 		Transform a = Obj(name, parent, Vector3.zero).transform;
-		Box(Obj("PushOn", a, Vector3.zero), Vector3.zero, Vector3.one, false);
+		// The bubble's backing area lies behind its buttons.
+		Box(Obj("PushOn", a, new Vector3(0, 0, 0.1f)), Vector3.zero, new Vector3(1, 1, 0.02f), false);
 		Patches(a, "p", ns);
 	}
 
@@ -797,7 +798,8 @@ public static class GameScene
 
 		GameObject touch = Obj("TouchManager", null, Vector3.zero);
 		touch.AddComponent<TouchManager>().guiCamera = touchCam;
-		GameObject ad = Obj("AdCoin", null, touchCam.transform.position + new Vector3(3, 2, 5));
+		// Seen by the touch camera where the GUI has no buttons (top, right of the score).
+		GameObject ad = Obj("AdCoin", null, touchCam.transform.position + new Vector3(2f, 2.55f, 5));
 		Sprite("Coin", ad.transform, Vector3.zero);
 		Box(ad, Vector3.zero, Vector3.one, false);
 		UnityAdsRewardedButton adb = ad.AddComponent<UnityAdsRewardedButton>();

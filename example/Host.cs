@@ -123,8 +123,9 @@ public static class Host
 		if (v is IList)
 		{
 			StringBuilder l = new StringBuilder("[");
-			foreach (object e in (IList)v) l.Append((l.Length > 1 ? ", " : "") + (deeper ? Value(e, false) : e));
-			return l + "]";
+			IList list = (IList)v;
+			for (int i = 0; i < list.Count && i < 12; i++) l.Append((i > 0 ? ", " : "") + (deeper ? Value(list[i], false) : list[i]));
+			return l + (list.Count > 12 ? ", ... " + list.Count + " in all]" : "]");
 		}
 		if (!deeper) return v.ToString();
 		StringBuilder sb = new StringBuilder("{");

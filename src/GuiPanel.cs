@@ -1065,6 +1065,19 @@ public class PanelBody
 			foreach (PanelLiner cap in caps)
 				cap.showText(mode);
 		}
+
+		if (panType.isStats)
+		{
+			name.showText(mode);
+
+			for (int i = 0; i < 2; i++)
+			{
+				ranges[i].showText(mode);
+				loads[i].showText(mode);
+				conditions[i].showText(mode);
+				descriptions[i].showText(mode);
+			}
+		}
 	}
 	
 	public void activateLines()
