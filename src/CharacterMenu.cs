@@ -138,11 +138,12 @@ public class CharacterMenu : MonoBehaviour {
 		playButton.gameObject.SetActive(currentCharacter.Owned);
 		purchaseButton.gameObject.SetActive(!currentCharacter.Owned);
 
-		// Tests the component's enabled flag, not the active state just set above.
-		if(purchaseButton.enabled)
+		// The price is asked only while the Buy button shows; its text is found even while a drag
+		// hides the controls.
+		if(purchaseButton.gameObject.activeSelf)
 		{
 			var localPrice = iapManager.GetLocalPrice (currentCharacter.name);																																						
-			purchaseButton.GetComponentInChildren<Text> ().text = localPrice;
+			purchaseButton.GetComponentInChildren<Text> (true).text = localPrice;
 		}
 	}
 	void Start()
@@ -197,7 +198,8 @@ public class CharacterMenu : MonoBehaviour {
 
 	public void purchaseCharacter() {
 
-		iapManager.Buy (currentCharacter.name);
+		// The store knows the vehicle by its plain name, which ItemPurchased looks it up by.
+		iapManager.Buy (currentCharacter.name.Replace ("(Clone)", string.Empty));
 
 	}
 	

@@ -151,26 +151,30 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			T[] all = GetComponentsInChildren<T>();
+			T[] all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
-		/// <summary>Active objects only, this object first, then its children depth first.</summary>
-		public T[] GetComponentsInChildren<T>()
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		/// <summary>Active objects only unless asked, this object first, then its children depth first.</summary>
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> list = new List<T>();
-			Collect(this, list);
+			Collect(this, list, includeInactive);
 			return list.ToArray();
 		}
 
-		static void Collect<T>(GameObject go, List<T> list)
+		static void Collect<T>(GameObject go, List<T> list, bool all)
 		{
-			if (!go.activeInHierarchy && !go.asset) return;
-			if (go.asset && !go.activeSelf) return;
+			if (!all && !go.activeInHierarchy && !go.asset) return;
+			if (!all && go.asset && !go.activeSelf) return;
 			foreach (Component c in go.comps) if (c is T && !c.destroyed) list.Add((T)(object)c);
-			foreach (Transform child in go.tr.kids) Collect(child.gameObject, list);
+			foreach (Transform child in go.tr.kids) Collect(child.gameObject, list, all);
 		}
 
 		public T GetComponentInParent<T>()
@@ -244,6 +248,7 @@ namespace UnityEngine
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string method) { go.SendMessage(method); }
