@@ -102,6 +102,7 @@ public class DecoController : MonoBehaviour
         // degrees and -4 becomes -16.
         float dcinv = dcdev*dcdev * Mathf.Sign(dcdev);
 
+        cam.position = campos;
         cam.LookAt(campos + camdir*10f);
         cam.Rotate(0, dcinv, 0);
 
