@@ -153,7 +153,7 @@ namespace UnityEngine
 			d %= 360.0;
 			if (d < 0) d += 360.0;
 			if (d >= 359.9999) d = 0;
-			return (float)d;
+			return (float)(d + 0.0);
 		}
 
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }

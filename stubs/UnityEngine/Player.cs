@@ -294,7 +294,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo f in t.GetFields(Fields))
 			{
-				if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 				if (!Own(t) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 				object v = Copy(f.GetValue(src), map, seen);
 				if (v != Skip) f.SetValue(dst, v);
@@ -328,7 +328,7 @@ namespace UnityEngine
 				foreach (object e in a) { object c = Copy(e, map, seen); b.Add(c == Skip ? null : c); }
 				return b;
 			}
-			if (!t.IsValueType && !t.IsSerializable) return Skip;
+			if (!t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false)) return Skip;
 			object copy = t.IsValueType ? Activator.CreateInstance(t) : FormatterServicesNew(t);
 			if (!t.IsValueType) seen[v] = copy;
 			for (Type b = t; b != null && b != typeof(object) && b != typeof(ValueType); b = b.BaseType) CopyDeclared(b, v, copy, map, seen);
