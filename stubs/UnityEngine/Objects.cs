@@ -8,7 +8,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
@@ -182,7 +181,7 @@ namespace UnityEngine
 			for (Transform t = tr; t != null; t = t.parent)
 			{
 				T c = t.gameObject.GetComponent<T>();
-				if (c != null && !((object)c is Object o && o.destroyed)) return c;
+				if (c != null) return c;
 			}
 			return default(T);
 		}
@@ -226,8 +225,6 @@ namespace UnityEngine
 			foreach (GameObject go in Player.Objects()) if (go.activeInHierarchy && go.goTag == t) return go;
 			return null;
 		}
-
-		public static GameObject FindWithTag(string t) { return FindGameObjectWithTag(t); }
 
 		internal string Path()
 		{

@@ -64,6 +64,19 @@ namespace UnityEngine
 		public Vector3[] ax;
 		public float r;
 
+		/// <summary>A box of the given local centre and size, posed by the transform.</summary>
+		public static Shape Box(Transform t, Vector3 center, Vector3 size)
+		{
+			Vector3 s = t.lossyScale;
+			Quaternion q = t.rotation;
+			return new Shape
+			{
+				c = t.TransformPoint(center),
+				h = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f,
+				ax = new Vector3[] { q * Vector3.right, q * Vector3.up, q * Vector3.forward }
+			};
+		}
+
 		public Bounds Aabb()
 		{
 			if (sphere) return new Bounds(c, Vector3.one * 2 * r);
@@ -166,18 +179,7 @@ namespace UnityEngine
 
 		internal virtual Shape Shape() { return Box(Vector3.zero, Vector3.one); }
 
-		internal Shape Box(Vector3 center, Vector3 size)
-		{
-			Transform t = transform;
-			Vector3 s = t.lossyScale;
-			Quaternion q = t.rotation;
-			return new Shape
-			{
-				c = t.TransformPoint(center),
-				h = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f,
-				ax = new Vector3[] { q * Vector3.right, q * Vector3.up, q * Vector3.forward }
-			};
-		}
+		internal Shape Box(Vector3 center, Vector3 size) { return UnityEngine.Shape.Box(transform, center, size); }
 	}
 
 	public class BoxCollider : Collider

@@ -258,7 +258,6 @@ namespace UnityEngine
 			if (!src.activeSelf) go.SetActive(false);
 			map[src] = go;
 			map[src.transform] = go.transform;
-			pairs.Add(new KeyValuePair<Component, Component>(src.transform, go.transform));
 			foreach (Component c in src.comps)
 			{
 				if (c is Transform || c.destroyed) continue;
@@ -282,7 +281,6 @@ namespace UnityEngine
 
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
 		{
-			if (src is Transform) return;
 			Dictionary<object, object> seen = new Dictionary<object, object>();
 			for (Type t = src.GetType(); t != typeof(Behaviour) && t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
 				CopyDeclared(t, src, dst, map, seen);

@@ -97,19 +97,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				Transform t = transform;
-				Vector3 s = t.lossyScale;
 				TextMesh tm = GetComponent<TextMesh>();
-				Vector3 size = tm == null ? Vector3.one : tm.Size();
-				size = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z));
-				Quaternion q = t.rotation;
-				Vector3 e = Vector3.zero;
-				for (int i = 0; i < 3; i++)
-				{
-					Vector3 a = q * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward);
-					e += new Vector3(Math.Abs(a.x), Math.Abs(a.y), Math.Abs(a.z)) * size[i];
-				}
-				return new Bounds(t.position, e);
+				return Shape.Box(transform, Vector3.zero, tm == null ? Vector3.one : tm.Size()).Aabb();
 			}
 		}
 	}
