@@ -591,6 +591,8 @@ public static class GameScene
 		Tree(game, "TreeResids", "TreeResidsButton", new string[] { "Residents", "" }, new object[][] {
 			N(ButtonType.TreeHome, 0, "Home"), N(ButtonType.TreePerson, 1, ""), N(ButtonType.TreePerson, 2, ""), N(ButtonType.TreePerson, 3, ""),
 			N(ButtonType.TreePerson, 4, ""), N(ButtonType.TreePerson, 5, "") });
+		// GuiTree.customize fans the residents out from straight up, so Home lies below, clear of them.
+		game.Find("TreeResids/Nodes/Node0").position = G(0, -2.6f);
 		Tree(game, "TreePerson", "TreePersonButton", new string[] { "", "" }, new object[][] {
 			N(ButtonType.TreeResidents, 0, "Residents"), N(ButtonType.TreeAbout, 0, "About"), N(ButtonType.TreeTalk, 0, "Talk") });
 		Tree(game, "TreeCar", "TreeCarButton", new string[] { "Car", "" }, new object[][] {

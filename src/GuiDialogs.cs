@@ -357,7 +357,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
 
         if (bt == ButtonType.BubbleSpeakerArea) { }
         if (bt == ButtonType.BubbleBrowserPrev) { chatroom.setBrowse(-1); }
-        if (bt == ButtonType.BubbleBrowserNext) { chatroom.setBrowse(1); }
+        if (bt == ButtonType.BubbleBrowserNext) { chatroom.setBrowse(1); if (chatroom.flow.state == ChatFlow.ChatEnd) { startTree(TreeType.Person, DiaBookPage.PersonTree); } }
 
         // The chosen answer is registered first, then the chat moves forward one step.
         if (bt == ButtonType.BubbleOptionsAnswer) { chatroom.selectOption(bin.id); chatroom.setBrowse(1); }

@@ -58,6 +58,7 @@ public class GuiPanel
 	public void startup(GameObject go, TreeType tt)
 	{
 		activity = 0;
+		fadeOut.clear();
 		treeType = tt;
 		initialize();
 		setFlow(PanelFlow.Start);

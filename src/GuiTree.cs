@@ -28,6 +28,7 @@ public class GuiTree {
     public void startup(GameObject go, ObjectType ot) {
         startGo = go;
         activity = 0;
+        fadeout.clear();
         // Must run before the Start state, because flowStart and flowCentered use the positions
         // set here.
         customize(ot, type);
@@ -135,8 +136,8 @@ public class GuiTree {
     }
 
     public void flowBloomed() {
-        // Fading only begins once blooming has finished; a shutdown request made earlier stays
-        // pending in the semaphore until then.
+        // Fading only begins once blooming has finished; a shutdown request made since startup
+        // stays pending in the semaphore until then.
         if (fadeout.use()) {
             center.setTween(center.move.pos, center.move.pos, 0f, 0f, 1f, 1f, 0f);
             for (int i = 0; i < nodeCount; i++)

@@ -79,6 +79,16 @@ public class DialogTests
 	}
 
 	[Fact]
+	public void ADialogOpenedAgainIsNotClosedByTheLastOnesCloseRequest()
+	{
+		Play p = HomeTree();
+		p.Do("tap Game/TreeHome/Nodes/Node0", "frames 200", "tap Dashboard/IconObject", "frames 200", "tap Game/TreeHome/Nodes/Node1", "frames 200");
+		Assert.True(p.Find("Game/PanelAbout").activeSelf);
+		Assert.Equal(DiaBookPage.HomeAbout, Dialogs(p).page.state);
+		p.Clean();
+	}
+
+	[Fact]
 	public void ResidentsFanOutAndAPersonShowsNameFaceAndAbout()
 	{
 		Play p = HomeTree();
@@ -94,6 +104,9 @@ public class DialogTests
 		Assert.Equal("Anna lives in the village", p.Text("Game/PanelAbout/BodyLines/L1"));
 		p.Do("tap Game/PanelAbout/Buttons/Body", "frames 200");
 		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treePerson.flow.state);
+		p.Do("tap Game/TreePerson/Nodes/Node0", "frames 200", "tap Game/TreeResids/Nodes/Node0", "frames 200");
+		Assert.Equal(DiaBookPage.HomeTree, Dialogs(p).page.state);
+		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treeHome.flow.state);
 		p.Clean();
 	}
 
@@ -123,6 +136,9 @@ public class DialogTests
 		p.Do("tap Game/Chat/Browser/Right", "frames 100", "tap Game/Chat/Browser/Right", "frames 10");
 		Assert.Equal(ChatFlow.Disabled, p.Get<GuiChatroom>("Game").flow.state);
 		Assert.False(p.Find("Game/Chat/Speaker").activeSelf);
+		p.Do("frames 200");
+		Assert.Equal(DiaBookPage.PersonTree, Dialogs(p).page.state);
+		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treePerson.flow.state);
 		p.Clean();
 	}
 
