@@ -197,12 +197,14 @@ public static class GameScene
 		// The ground's top is at y = 0 under x -62..62 and z -52..192.
 		Solid(Obj("Ground", null, Vector3.zero), "Ground", new Vector3(0, -0.5f, 70), new Vector3(124, 1, 244));
 
-		// Roads: pieces every 5 units along the streets x = -40, 0, 40 and z = 0, 40, 80, 120, 160.
+		// Roads: pieces every unit along the streets x = -40, 0, 40 and z = 0, 40, 80, 120, 160, so
+		// that at a crossing a side probe of AutoController.findRoadsAhead (1.25 aside) lies nearest
+		// to the cross street's piece.
 		GameObject roads = Obj("Roads", null, Vector3.zero);
 		foreach (float x in new float[] { -40, 0, 40 })
-			for (float z = -50; z <= 180; z += 5) Road(roads.transform, new Vector3(x, 0, z), 0);
+			for (float z = -50; z <= 180; z += 1) Road(roads.transform, new Vector3(x, 0, z), 0);
 		foreach (float z in new float[] { 0, 40, 80, 120, 160 })
-			for (float x = -55; x <= 55; x += 5) if (x != -40 && x != 0 && x != 40) Road(roads.transform, new Vector3(x, 0, z), 90);
+			for (float x = -56; x <= 56; x += 1) if (x != -40 && x != 0 && x != 40) Road(roads.transform, new Vector3(x, 0, z), 90);
 
 		// A wall at the south end of the middle street.
 		Solid(Obj("Wall", null, new Vector3(0, 0, -45)), "Structure", new Vector3(0, 1, 0), new Vector3(10, 2, 1));

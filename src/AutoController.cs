@@ -161,9 +161,9 @@ public class AutoController : MonoBehaviour
         hit = Physics.Raycast(ray, positions.bumper.x * 0.5f + 0.16f, LayerMasks.iStructureAny);
         contacts.bumper.x = hit ? 1 : 0;
 
-        ray = new Ray(tr.position + tr.up * 0.35f + tr.forward * positions.bumper.y * 0.5f, tr.forward);
+        ray = new Ray(tr.position + tr.up * 0.35f + tr.forward * positions.bumper.y * 0.5f, -tr.forward);
         // Negating bumper.y gives a positive cast length, which only works if the rear bumper
-        // offset is stored as a negative forward distance; the ray still points forward from that
+        // offset is stored as a negative forward distance; the ray points backward from that
         // offset.
         hit = Physics.Raycast(ray, -positions.bumper.y * 0.5f + 0.1f, LayerMasks.iStructureAny);
         contacts.bumper.y = hit ? 1 : 0;

@@ -41,6 +41,11 @@ public class DrivingTests
 		p.Do("hold UpArrow", "frames 120");
 		Assert.Equal(1f, car.contacts.bumper.x);
 		Assert.True(car.fore.speed < 0.02f);
+		car.transform.position = new Vector3(0, 0, -42.6f);
+		car.transform.rotation = Quaternion.identity;
+		p.Do("release UpArrow", "hold DownArrow", "frames 600");
+		Assert.Equal(1f, car.contacts.bumper.y);
+		Assert.True(car.transform.position.z > -44f);
 		p.Clean();
 	}
 
@@ -127,6 +132,23 @@ public class DrivingTests
 		Assert.Equal(car.goal.road.transform.position.x + 0.45f, car.goal.arrow.transform.position.x, 2);
 		Assert.True(car.transform.position.z > 5f);
 		Assert.InRange(car.transform.position.x, -1f, 1f);
+		p.Clean();
+	}
+
+	[Fact]
+	public void AutoCruiseTakesTheCrossStreetOnTheFavouredSide()
+	{
+		Play p = new Play();
+		AutoController car = p.Car("MiniYellow");
+		car.direction.canChange = false;
+		car.transform.position = new Vector3(0.45f, 0, 28);
+		p.Do("tap Dashboard/Keys/IconA");
+		car.direction.favored = AutoDirections.Left;
+		p.Until(() => car.transform.position.x < -20f, 1500);
+		Assert.InRange(car.transform.position.z, 39f, 41f);
+		car.direction.favored = AutoDirections.Right;
+		p.Until(() => car.transform.position.z > 50f, 1500);
+		Assert.InRange(car.transform.position.x, -41.5f, -38.5f);
 		p.Clean();
 	}
 

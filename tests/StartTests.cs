@@ -11,7 +11,7 @@ public class StartTests
 		string[] order = p.Log.Where(l => l.StartsWith("GameCon.Start()")).ToArray();
 		Assert.Equal(new string[] { "Audio", "Cars", "Gui", "GuiDialogs", "Crowd", "Deco", "Scene", "Scoring", "Smoking" }
 			.Select(n => "GameCon.Start() Starting " + (n == "GuiDialogs" ? n : n + "Controller") + "...").ToArray(), order);
-		Assert.Contains("loadTrafficObjects() Counts: Roads = 241, Cars = 4", p.Log);
+		Assert.Contains("loadTrafficObjects() Counts: Roads = 1243, Cars = 4", p.Log);
 		p.Frames(60);
 		Assert.Equal("60", p.Text("Dashboard/FPS"));
 		p.Clean();
