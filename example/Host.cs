@@ -98,7 +98,7 @@ public static class Host
 		GameObject go = Need(path);
 		Transform t = go.transform;
 		StringBuilder sb = new StringBuilder();
-		sb.AppendLine(path + ": active " + go.activeInHierarchy + ", position " + t.position.ToString("0.00") + ", euler " + t.eulerAngles.ToString("0.0"));
+		sb.AppendLine(path + ": active " + go.activeInHierarchy + ", position " + t.position.ToString("0.00") + ", euler " + t.eulerAngles.ToString("0.0") + ", scale " + t.localScale.ToString("0.00"));
 		TextMesh tm = go.GetComponent<TextMesh>();
 		if (tm != null) sb.AppendLine("  text \"" + tm.text + "\"");
 		Renderer r = go.GetComponent<Renderer>();
@@ -120,6 +120,13 @@ public static class Host
 		if (v is string) return "\"" + v + "\"";
 		Type type = v.GetType();
 		if (v is UnityEngine.Object || type.IsPrimitive || type.IsEnum || type.Namespace == "UnityEngine") return v.ToString();
+		Array array = v as Array;
+		if (array != null && array.Rank > 1)
+		{
+			string lengths = array.GetLength(0).ToString();
+			for (int d = 1; d < array.Rank; d++) lengths += " x " + array.GetLength(d);
+			return type.GetElementType().Name + "[" + lengths + "]";
+		}
 		if (v is IList)
 		{
 			StringBuilder l = new StringBuilder("[");

@@ -66,7 +66,7 @@ public class AutoController : MonoBehaviour
     public float getRange(int full)
     {
         // Range is 500 units per unit of fuel.
-        if (full == 0) return Mathf.Round(500f*tank.fuel.level);
+        if (full == 0) return Mathf.Round(500f*tank.fuel.level*tank.fuel.capacity);
         else return Mathf.Round(500f*tank.fuel.capacity);
     }
 

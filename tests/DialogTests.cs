@@ -146,14 +146,14 @@ public class DialogTests
 	public void CarStatisticsShowRangeLoadAndCondition()
 	{
 		Play p = new Play();
-		p.Car("MiniYellow").tank.fuel.level = 0.5f;
+		p.Car("MiniYellow").tank.fuel.level = 1f;
 		GuiDialogs d = Dialogs(p);
 		d.startDialog(ObjectType.Car, p.Find("Dashboard/IconObject"));
 		p.Frames(150);
 		Assert.Equal(TreeFlow.Bloomed, d.treeCar.flow.state);
 		p.Do("tap Game/TreeCar/Nodes/Node1", "frames 200");
 		Assert.Equal("- Car Statistics -", p.Text("Game/PanelStats/Head/Title"));
-		Assert.Equal("250 / 15000 ft.", p.Text("Game/PanelStats/Body/Range/L2"));
+		Assert.Equal("15000 / 15000 ft.", p.Text("Game/PanelStats/Body/Range/L2"));
 		Assert.Equal("0 / 8 lbs", p.Text("Game/PanelStats/Body/Load/L2"));
 		Assert.Equal("100", p.Text("Game/PanelStats/Body/Condition/L2"));
 		p.Do("tap Game/PanelStats/Buttons/Cross", "frames 200");
