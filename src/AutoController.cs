@@ -448,7 +448,7 @@ if (ad > 0f) {
             if (adrift > 100f) driving.quality = AutoDriveQuality.Wild;
             if (adrift <= 100f) driving.quality = AutoDriveQuality.Curving;
             if (adrift <= 30f) driving.quality = AutoDriveQuality.Calm;
-            if (drift.now > 0.15f) driving.quality = AutoDriveQuality.Turning;
+            if (Mathf.Abs(drift.now) > 0.15f) driving.quality = AutoDriveQuality.Turning;
             // calmSince grows by half a second per window and resets on a change above 60, so
             // adaptDriving picks a new direction only after about 4 seconds of steady driving.
             driving.calmSince += 0.5f;
@@ -561,10 +561,10 @@ if (ad > 0f) {
 
     void updateLightMaterial(AutoDeviceLight l, bool lon)
     {
-        if (lon && l.renderLeft.material != l.materialOn) l.renderLeft.material = l.materialOn;
-        if (!lon && l.renderLeft.material != l.materialOff) l.renderLeft.material = l.materialOff;
-        if (lon && l.renderRight.material != l.materialOn) l.renderRight.material = l.materialOn;
-        if (!lon && l.renderRight.material != l.materialOff) l.renderRight.material = l.materialOff;
+        if (lon && l.renderLeft.sharedMaterial != l.materialOn) l.renderLeft.sharedMaterial = l.materialOn;
+        if (!lon && l.renderLeft.sharedMaterial != l.materialOff) l.renderLeft.sharedMaterial = l.materialOff;
+        if (lon && l.renderRight.sharedMaterial != l.materialOn) l.renderRight.sharedMaterial = l.materialOn;
+        if (!lon && l.renderRight.sharedMaterial != l.materialOff) l.renderRight.sharedMaterial = l.materialOff;
     }
 
     float accelerate(float speed, float spmax, float delta)

@@ -54,13 +54,14 @@ public class BusPeople
 
   public void loadComps()
   {
-    // Indexes past the number of People children stay null.
+    // Every seat gets an entry; seats past the number of People children have no mesh.
     guys = new BusGuy[capacity];
 
     var bus = GameObject.Find("BusYellow/Complex/People");
-    for(int i=0; i<bus.transform.childCount; i++)
+    for(int i=0; i<capacity; i++)
     {
       guys[i] = new BusGuy();
+      if(i >= bus.transform.childCount) continue;
       guys[i].gob    = bus.transform.GetChild(i).gameObject;
       guys[i].render = guys[i].gob.GetComponent<MeshRenderer>();
     }
@@ -75,6 +76,6 @@ public class BusPeople
 
     count0 = count;
     for(int i=0; i<capacity; i++)
-      guys[i].render.enabled = i < count;
+      if(guys[i].render != null) guys[i].render.enabled = i < count;
   }
 }

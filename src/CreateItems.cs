@@ -113,10 +113,9 @@ public class CreateItems : MonoBehaviour {
 
 
 		var pos = new Vector3(UnityEngine.Random.Range(minPos.x, maxPos.x), 0.7f, UnityEngine.Random.Range(minPos.z, maxPos.z));
-		// Retries draw from a different range (x 0..50, z -50..0) and never stop if no free spot
-		// exists there.
+		// Retries draw from the same bounds and never stop if no free spot exists there.
 		while(Physics.CheckSphere(pos, 0.4f) || !Physics.Raycast(pos, -Vector3.up, 1.0f))
-			pos = new Vector3(UnityEngine.Random.Range(0f, 50f), 0.7f, UnityEngine.Random.Range(0f, -50f));
+			pos = new Vector3(UnityEngine.Random.Range(minPos.x, maxPos.x), 0.7f, UnityEngine.Random.Range(minPos.z, maxPos.z));
 
 		var item = Instantiate(prefab, pos, prefab.transform.rotation) as Item;
 		item.itemSound = coinSound;

@@ -12,6 +12,7 @@ public class GasStationController : MonoBehaviour
 	public int exitCount;
 
 	public Dictionary<int,AutoController> autos;
+	private Dictionary<int,int> triggersInside;
 	public AutoController[] autoArray;
 
 
@@ -22,6 +23,7 @@ public class GasStationController : MonoBehaviour
 	{
 		id = index;
 		autos = new Dictionary<int, AutoController>();
+		triggersInside = new Dictionary<int, int>();
 	}
 	
 	
@@ -43,14 +45,17 @@ public class GasStationController : MonoBehaviour
 		if( ast != null )
 		{
 			AutoController ac = ast.ac;
+			// A vehicle with several trigger colliders stays listed until the last one leaves.
+			int inside;
+			triggersInside.TryGetValue( ac.id, out inside );
+			inside += enterExit == 1 ? 1 : -1;
+			triggersInside[ac.id] = inside;
 			if( enterExit == 1 )
 			{
 				ac.tank.connected = true;
-				// Dictionary.Add throws if the same id enters twice without exiting, for example
-				// when one vehicle has several trigger colliders.
-				autos.Add( ac.id, ac );
+				autos[ac.id] = ac;
 			}
-			if( enterExit == 2 )
+			if( enterExit == 2 && inside < 1 )
 			{
 				ac.tank.connected = false;
 				autos.Remove( ac.id );			

@@ -56,6 +56,6 @@ public struct GuyBusTrip
 		int stopID2 = (bstop2 == null) ? -1 : bstop2.id;
 		// Requires a different stop id from the boarding stop, so getting off at the same stop is
 		// never allowed.
-		return (bstop2.busArrived & (stopID1 != stopID2));
+		return (bstop2 != null) ? (bstop2.busArrived & (stopID1 != stopID2)) : false;
 	}
 }

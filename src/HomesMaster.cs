@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 [System.Serializable]
 public class AboutInfo
@@ -47,9 +48,9 @@ public class HomeProperty
 		string[] line;
 		for (p = 0; p < 4; p++) {
 			line = costs[p].Split(new char[]{','});
-			levelInfo[p].price = float.Parse(line[0]);
-			levelInfo[p].percent = float.Parse(line[1]);
-			levelInfo[p].pscale = float.Parse(line[2]);
+			levelInfo[p].price = float.Parse(line[0], CultureInfo.InvariantCulture);
+			levelInfo[p].percent = float.Parse(line[1], CultureInfo.InvariantCulture);
+			levelInfo[p].pscale = float.Parse(line[2], CultureInfo.InvariantCulture);
 		}
 	}
 	
@@ -80,9 +81,8 @@ public class HomeProtection : HomeProperty
 	}
 
 	public void setLevel(ref int l){
-		// Clamped to 0..4, but levelInfo holds only indices 0..3, so 4 is out of range for later
-		// lookups.
-		l = Mathf.Clamp(l,0,4);
+		// Clamped to the levels 0..3 that levelInfo holds.
+		l = Mathf.Clamp(l,0,3);
 		this.level = l;
 		select.level = l;
 	}
@@ -136,6 +136,7 @@ public class HomeMaintenance : HomeProperty
 
 	public void applyLevel(){
 		acceptLevel();
+		this.percent = select.percent;
 		hc.maintainPercent = select.percent;
 	}
 

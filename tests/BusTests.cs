@@ -11,6 +11,12 @@ public class BusTests
 	{
 		Play p = new Play();
 		AutoController car = p.Car("MiniYellow");
+		// A second trigger volume over the front half: the car leaves when its last one does.
+		BoxCollider whole = p.Get<BoxCollider>("Autos/MiniYellow/Trigger");
+		BoxCollider front = whole.gameObject.AddComponent<BoxCollider>();
+		front.isTrigger = true;
+		front.center = whole.center + new Vector3(0, 0, whole.size.z / 4);
+		front.size = new Vector3(whole.size.x, whole.size.y, whole.size.z / 2);
 		p.Do("hold UpArrow");
 		p.Until(() => car.tank.connected, 1500);
 		p.Do("release UpArrow");
@@ -29,6 +35,7 @@ public class BusTests
 
 		p.Do("hold UpArrow");
 		p.Until(() => !car.tank.connected, 900);
+		Assert.True(car.transform.position.z - whole.size.z / 2 > 18f);
 		Assert.True(car.tank.fuel.level < 1f);
 		p.Clean();
 	}
@@ -82,6 +89,9 @@ public class BusTests
 		Play p = new Play();
 		AutoController bus = p.Car("BusYellow");
 		GuyController guy = p.Get<GuyController>("Guys/Guy1");
+		// A bus with fewer seat meshes than its capacity still loads its seats.
+		p.Find("BusYellow/Complex/People").transform.GetChild(9).parent = null;
+		bus.bc.people.loadComps();
 		p.Do("press N", "press N", "press D");
 		p.Until(() => guy.phase == GuyPhase.RidingBus, 1200);
 		Assert.False(guy.gameObject.activeSelf);
@@ -241,6 +251,8 @@ public class BusRuleTests
 		trip.bstop2 = b;
 		Assert.True(trip.busArrivedS2());
 		b.busArrived = false;
+		Assert.False(trip.busArrivedS2());
+		trip.bstop2 = null;
 		Assert.False(trip.busArrivedS2());
 	}
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -178,7 +179,13 @@ public class DialogRuleTests
 	[Fact]
 	public void ProtectionSelectsWithinItsLevelsAndCostsTheLeap()
 	{
+		// The costs read the same on a device whose culture writes a decimal comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator = ".";
 		HomeController hc = Home();
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal(120f, hc.protect.levelInfo[2].price);
 		Assert.Equal(1.5f, hc.protect.levelInfo[3].pscale);
 		int level = 1;

@@ -33,6 +33,10 @@ public class ScoreTests
 		p.Until(() => Scoring.score.state == ScoreState.Deflating, 30);
 		p.Until(() => Scoring.score.state == ScoreState.Normal, 90);
 		Assert.Equal("1", File.ReadAllLines(Path.Combine(p.DataPath, "game.dat"))[0]);
+		// New coins land within the spawn bounds, retries too.
+		CreateItems ci = p.Get<CreateItems>("Items");
+		for (int i = 0; i < 100; i++)
+			Assert.InRange(ci.SpawnItem(ci.coinPrefab, ci.coinEffect, null).transform.position.z, 10f, 190f);
 		p.Clean();
 
 		Play next = new Play(savedGame: "12\n");
