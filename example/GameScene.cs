@@ -598,7 +598,8 @@ public static class GameScene
 		Tree(game, "TreePerson", "TreePersonButton", new string[] { "", "" }, new object[][] {
 			N(ButtonType.TreeResidents, 0, "Residents"), N(ButtonType.TreeAbout, 0, "About"), N(ButtonType.TreeTalk, 0, "Talk") });
 		Tree(game, "TreeCar", "TreeCarButton", new string[] { "Car", "" }, new object[][] {
-			N(ButtonType.TreeScene, 0, "Scene"), N(ButtonType.TreeStats, 0, "Stats") });
+			N(ButtonType.TreeScene, 0, "Scene"), N(ButtonType.TreeStats, 0, "Stats"), N(ButtonType.TreeInventory, 0, "Inventory"),
+			N(ButtonType.TreeMissions, 0, "Missions") });
 	}
 
 	static void Liners(Transform parent, string name, int count)
@@ -642,6 +643,16 @@ public static class GameScene
 			Liners(root, "BodyCaps", 3);
 			Transform icons = Obj("Icons", root, Vector3.zero).transform;
 			for (int i = 0; i < 4; i++) Sprite("shadow", Sprite("Star" + i, icons, Vector3.zero).transform, Vector3.zero);
+		}
+		if (type == PanelType.Item)
+		{
+			Liners(root, "ItemLines", 4);
+			Liners(root, "ItemCap", 1);
+			Transform items = Obj("Items", root, Vector3.zero).transform;
+			for (int i = 0; i < 4; i++) Sprite("Item" + i, items, Vector3.zero);
+		}
+		if (type == PanelType.Protect || type == PanelType.Maintain || type == PanelType.Item)
+		{
 			PanelButton(buttons, "Get", tag, ButtonType.PaneGet, true);
 			PanelButton(buttons, "Left", tag, ButtonType.PanePrev, true);
 			PanelButton(buttons, "Right", tag, ButtonType.PaneNext, true);
@@ -661,6 +672,8 @@ public static class GameScene
 		Panel(game, "PanelAbout", PanelType.About, "PanelAboutButton");
 		Panel(game, "PanelProtect", PanelType.Protect, "PanelProtectButton");
 		Panel(game, "PanelMaintain", PanelType.Maintain, "PanelMaintainButton");
+		// No dialog handler reads the items panel's buttons.
+		Panel(game, "PanelItems", PanelType.Item, "Untagged");
 		Panel(game, "PanelStats", PanelType.Stats, "PanelStatsButton");
 	}
 

@@ -33,8 +33,9 @@ public class CarGift : MonoBehaviour {
 			// Example: with a score of 70 this shows "30 More Coins".
 			giftText.text = (CoinsNeeded-Scoring.score.value)+" More Coins";
 			giftText.gameObject.SetActive(true);
-			// Alpha is reset to full at once so a repeated tap restarts the fade instead of
-			// continuing a half-faded one.
+			// The earlier fade is cancelled and alpha is reset to full at once, so a repeated tap
+			// restarts the fade instead of continuing a half-faded one.
+			LeanTween.cancel(giftText.gameObject);
 			LeanTween.alpha(giftText.gameObject,1.0f,0.0f);
 			// The text stays visible for half a second, fades over one second, then is hidden
 			// again.

@@ -580,7 +580,8 @@ public class GuiController: MonoBehaviour {
 			Vector3 pos = adaptItems[i].transform.localPosition;
 			// Items move toward the centre by x on their own side, so left and right items close
 			// in on narrower screens; an item at x 0 stays.
-			adaptItems[i].transform.localPosition = new Vector3(pos.x - Mathf.Sign(pos.x) * x, pos.y, pos.z);
+			float side = pos.x == 0 ? 0 : Mathf.Sign(pos.x);
+			adaptItems[i].transform.localPosition = new Vector3(pos.x - side * x, pos.y, pos.z);
 		}
 	}
 }
@@ -768,6 +769,7 @@ public class GuiMessager {
 	/// </summary>
 	public static void setText(float Duration, string Text) {
 		text = Text;
+		eventHide = false;
 		timeDelta = Duration;
 		timeStart = Time.time;
 		timerEnabled = true;
@@ -780,8 +782,7 @@ public class GuiMessager {
 			tmesh.text = text;
 		}
 		
-		// Hide runs after show, so a reset before the first text still clears the mesh, while a
-		// new text set later is not hidden until its timer ends.
+		// A new text cancels a pending hide, so it is not hidden until its own timer ends.
 		if (eventHide) {
 			eventHide = false;
 			tmesh.text = string.Empty;

@@ -47,6 +47,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
         panelAbout.init (this, "PanelAbout", PanelType.About);
         panelProtect.init (this, "PanelProtect", PanelType.Protect);
         panelMaintain.init (this, "PanelMaintain", PanelType.Maintain);
+        panelItems.init (this, "PanelItems", PanelType.Item);
         panelStats.init (this, "PanelStats", PanelType.Stats);
 
         chatroom.init ();
@@ -72,6 +73,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
         panelAbout.activate (0);
         panelProtect.activate (0);
         panelMaintain.activate (0);
+        panelItems.activate (0);
         panelStats.activate (0);
 
         if (ot == ObjectType.Home) { HomesMaster.getCurrentHome ().startup (); treeHome.startup (go, ObjectType.Home); setBook (DiaBook.Opening); setPage (DiaBookPage.HomeTree); }
@@ -98,6 +100,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
         panelAbout.updateFrame ();
         panelProtect.updateFrame ();
         panelMaintain.updateFrame ();
+        panelItems.updateFrame ();
         panelStats.updateFrame ();
 
         chatroom.updateFrame ();
@@ -115,6 +118,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
             panelAbout.shutdown ();
             panelProtect.shutdown ();
             panelMaintain.shutdown ();
+            panelItems.shutdown ();
             panelStats.shutdown ();
 
             setBook (DiaBook.Closing);
@@ -447,9 +451,8 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
     }
 
     /// <summary>
-    /// Panels anchor on gc.iconCenter. Only About, Protect, Maintain, Item and Stats are handled,
-    /// so Inventory and Missions requests start nothing and keep the old page, with the tree
-    /// already shut.
+    /// Panels anchor on gc.iconCenter. Only About, Protect, Maintain, Item and Stats are handled;
+    /// Inventory and Missions requests start the shut tree again and keep the old page.
     /// </summary>
     void startPanel(TreeType tt, PanelType pt, DiaBookPage bp)
     {
@@ -463,6 +466,7 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
         if (pt == PanelType.Item) { panelItems.startup(go, tt); setPage(bp); }
 
         if (pt == PanelType.Stats) { panelStats.startup(go, tt); setPage(bp); }
+        if (pt == PanelType.Inventory | pt == PanelType.Missions) { startTree(tt, page.state); }
     }
 
     void startChat(DiaBookPage bp)

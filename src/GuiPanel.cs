@@ -1004,11 +1004,11 @@ public class PanelBody
 
 		if (panType.isAboutProtectMaintain)
 		{
-			done = true;
+			done = lineCount > 0;
 
 			// Each reached() line clears the flag, so this is true only while every line is still
 			// short of its aim. One finished line ends the typing phase for all of them, and with
-			// zero lines it stays true.
+			// zero lines there is nothing to type.
 			for (int i = 0; i < lineCount; i++)
 				done &= !(lines[i].amount.reached());
 		}

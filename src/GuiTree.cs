@@ -62,11 +62,11 @@ public class GuiTree {
                 // Starts at the left edge of the fan (half the spread counter-clockwise from up)
                 // and steps clockwise.
                 Vector3 fanVec = Quaternion.Euler(0f, 0f, fanDeg * 0.5f) * Vector3.up;
-                // Node 0 is skipped by the fan, so residents take nodes 1 and up; with more
-                // residents than nodes - 1 the loop below runs off the array.
+                // Node 0 is skipped by the fan, so residents take nodes 1 and up; residents beyond
+                // nodes - 1 are not shown.
                 nodeCount = Mathf.Min(nodes.Length, rests + 1);
                 for (int i = 0; i < nodes.Length; i++) nodes[i].go.SetActive(i < nodeCount);
-                for (int i = 0; i < rests; i++) {
+                for (int i = 0; i < nodeCount - 1; i++) {
                     nodes[ixx++].move.posHome = vCenter + fanVec * 2.4f;
                     fanVec = Quaternion.Euler(0f, 0f, -fansegDeg) * fanVec;
                     nodes[i + 1].text.lines[0].setText(hcon.persons[i].name1);

@@ -80,7 +80,7 @@ public class RewardScreen : MonoBehaviour {
 
 			LeanTween.scale (auto.gameObject, new Vector3(4, 4, 4), 0.5f).setLoopPingPong(1).setOnComplete(() => {
 
-				LeanTween.rotateAroundLocal(auto.gameObject, Vector3.up, 360, 2f).setLoopType(LeanTweenType.easeInCirc).setOnCompleteOnRepeat(true).setOnComplete(() => {
+				LeanTween.rotateAroundLocal(auto.gameObject, Vector3.up, 360, 2f).setEase(LeanTweenType.easeInCirc).setOnCompleteOnRepeat(true).setOnComplete(() => {
 					canClose = true;
 				});
 

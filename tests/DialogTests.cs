@@ -108,6 +108,13 @@ public class DialogTests
 		p.Do("tap Game/TreePerson/Nodes/Node0", "frames 200", "tap Game/TreeResids/Nodes/Node0", "frames 200");
 		Assert.Equal(DiaBookPage.HomeTree, Dialogs(p).page.state);
 		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treeHome.flow.state);
+
+		// A home with more residents than the tree has nodes shows as many as fit.
+		HomeController home = p.Get<HomeController>("Homes/Home1");
+		home.persons = new PersonController[] { home.persons[0], home.persons[1], home.persons[2], home.persons[0], home.persons[1], home.persons[2] };
+		p.Do("tap Game/TreeHome/Nodes/Node4", "frames 200");
+		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treeResids.flow.state);
+		Assert.Equal("Mick", p.Text("Game/TreeResids/Nodes/Node4/Text/Line1"));
 		p.Clean();
 	}
 
@@ -140,6 +147,14 @@ public class DialogTests
 		p.Do("frames 200");
 		Assert.Equal(DiaBookPage.PersonTree, Dialogs(p).page.state);
 		Assert.Equal(TreeFlow.Bloomed, Dialogs(p).treePerson.flow.state);
+
+		// The scene has no Wishes node; its button opens the items panel.
+		ButtonInfo wishes = new GameObject("Wishes").AddComponent<ButtonInfo>();
+		wishes.type = ButtonType.TreeWishes;
+		p.Find("Game").SendMessage("onTreePersonButton", wishes);
+		p.Frames(200);
+		Assert.Equal(PanelFlow.Ready, Dialogs(p).panelItems.flow.state);
+		Assert.True(p.Find("Game/PanelItems").activeSelf);
 		p.Clean();
 	}
 
@@ -160,6 +175,12 @@ public class DialogTests
 		p.Do("tap Game/PanelStats/Buttons/Cross", "frames 200");
 		Assert.Equal(DiaBookPage.CarTree, d.page.state);
 		Assert.Equal(TreeFlow.Bloomed, d.treeCar.flow.state);
+		// Inventory has no panel: the car tree comes back.
+		p.Do("tap Game/TreeCar/Nodes/Node2", "frames 200");
+		Assert.Equal(DiaBookPage.CarTree, d.page.state);
+		Assert.Equal(TreeFlow.Bloomed, d.treeCar.flow.state);
+		p.Do("tap Game/TreeCar/Nodes/Node0", "frames 200");
+		Assert.Equal(DiaBook.Closed, d.book.state);
 		p.Clean();
 	}
 }

@@ -101,6 +101,9 @@ public class DrivingTests
 		Assert.Equal("ONE-Finger control mode selected", p.Text("Messager/Text"));
 		p.Frames(125);
 		Assert.Equal("", p.Text("Messager/Text"));
+		// A new message in the frame after the last one's time is up still shows.
+		p.Do("press C", "frames 120", "press C");
+		Assert.Equal("ONE-Finger control mode selected", p.Text("Messager/Text"));
 		p.Clean();
 	}
 

@@ -157,7 +157,8 @@ public class ScoreTests
 		Assert.True(won.transform.localScale.x > 3f);
 		float yaw = won.transform.localEulerAngles.y;
 		p.Frames(60);
-		Assert.NotEqual(yaw, won.transform.localEulerAngles.y, 0);
+		// The spin eases in: a quarter into it, it has turned far less than a quarter turn.
+		Assert.InRange((won.transform.localEulerAngles.y - yaw + 360f) % 360f, 1f, 45f);
 		Assert.False(screen.canClose);
 		p.Until(() => screen.canClose, 200);
 		p.Do("tap RewardScreen(Clone)/" + won.name + "/Trigger");

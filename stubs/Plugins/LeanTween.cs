@@ -1,6 +1,6 @@
 // Stand-in for the LeanTween plug-in, written from the game's calls: tweens of a GameObject's
-// alpha, scale and local rotation, with delay, ease, ping-pong loops, pause and resume and an
-// on-complete action. One hidden updater object runs them each frame.
+// alpha, scale and local rotation, with delay, ease, ping-pong loops, pause, resume and cancel
+// and an on-complete action. One hidden updater object runs them each frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,8 +25,6 @@ public class LTDescr
 	public LTDescr setLoopPingPong() { return setLoopPingPong(-1); }
 	/// <summary>Back and forth the given number of times.</summary>
 	public LTDescr setLoopPingPong(int loops) { loop = LeanTweenType.pingPong; roundTrips = loops; return this; }
-	/// <summary>Only pingPong loops; any other type plays once.</summary>
-	public LTDescr setLoopType(LeanTweenType t) { loop = t == LeanTweenType.pingPong ? t : LeanTweenType.once; if (loop == LeanTweenType.pingPong) roundTrips = -1; return this; }
 	public LTDescr setOnComplete(Action a) { onComplete = a; return this; }
 	public LTDescr setOnCompleteOnRepeat(bool b) { completeOnRepeat = b; return this; }
 
@@ -105,6 +103,8 @@ public class LeanTween
 		return d;
 	}
 
+	/// <summary>Ends the object's tweens without their on-complete.</summary>
+	public static void cancel(GameObject go) { foreach (LTDescr d in tweens) if (d.target == go) d.done = true; }
 	public static void pause(int id) { foreach (LTDescr d in tweens) if (d.id == id) d.paused = true; }
 	public static void resume(int id) { foreach (LTDescr d in tweens) if (d.id == id) d.paused = false; }
 

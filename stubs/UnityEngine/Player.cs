@@ -24,8 +24,8 @@ namespace UnityEngine
 
 		internal static List<GameObject> Objects() { return objects; }
 
-		/// <summary>For the host: a scene object by name or path, inactive ones too.</summary>
-		public static GameObject Find(string path) { return GameObject.Find(path, false); }
+		/// <summary>For the host: a scene object by name or path, an active one first, else an inactive one.</summary>
+		public static GameObject Find(string path) { return GameObject.Find(path, true) ?? GameObject.Find(path, false); }
 		internal static List<MonoBehaviour> Behaviours() { return behaviours; }
 
 		/// <summary>Drops the whole scene and starts an empty one at time 0.</summary>
