@@ -97,7 +97,7 @@ public class AutoController : MonoBehaviour
 
     public void createGoalArrow(GameObject arrowPrefab, Color color)
     {
-        goal.arrow = Instantiate(arrowPrefab) as GameObject;
+        goal.arrow = Instantiate(arrowPrefab);
         goal.arrow.name = gob.name + "Goal";
         goal.arrow.transform.parent = GameObject.Find("AutoGoals").transform;
         MeshRenderer[] mrs = goal.arrow.GetComponentsInChildren<MeshRenderer>();
@@ -215,7 +215,7 @@ public class AutoController : MonoBehaviour
 			foreach (Collider coll in colls) {
 				//only add force to certain objects within collision radius
 				if (coll.tag=="SearchItem"){
-					if ((bool)coll) {
+					if (coll) {
 						if ( coll.GetComponent<Rigidbody>() )
 						coll.GetComponent<Rigidbody>().AddExplosionForce( power, explosionPos, radius, 0.0f );
 					}
@@ -453,9 +453,9 @@ if (ad > 0f) {
             // adaptDriving picks a new direction only after about 4 seconds of steady driving.
             driving.calmSince += 0.5f;
             if (adrift > 60f) driving.calmSince = 0f;
-            if ((int)direction.favored < 0) direction.favoredIfo = "<<  Tendency Left";
-            if ((int)direction.favored == 0) direction.favoredIfo = "||  Follow Straight";
-            if ((int)direction.favored > 0) direction.favoredIfo = ">>  Tendency Right";
+            if (direction.favored < 0) direction.favoredIfo = "<<  Tendency Left";
+            if (direction.favored == 0) direction.favoredIfo = "||  Follow Straight";
+            if (direction.favored > 0) direction.favoredIfo = ">>  Tendency Right";
         }
     }
 

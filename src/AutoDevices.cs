@@ -340,7 +340,7 @@ public class AutoEngine
 	private void newSound( int i, out AudioSource src )
 	{
 		// Clones a source from the shared table and parents it under AudiosNew.
-		src = (AudioSource) GameObject.Instantiate( Sounds.ss[ i ] );
+		src = GameObject.Instantiate( Sounds.ss[ i ] );
 		src.transform.parent = this.audiosNew.transform;
 	}
 }

@@ -23,7 +23,7 @@ public class CarGift : MonoBehaviour {
 			// player the coins.
 			Scoring.scoreAdd(-CoinsNeeded);
 			if (!rewardScreenPrefab)return;
-			var rewardScreen = Instantiate(rewardScreenPrefab, Vector3.zero, Quaternion.identity) as RewardScreen;
+			var rewardScreen = Instantiate(rewardScreenPrefab, Vector3.zero, Quaternion.identity);
 			rewardScreen.transform.parent = GUICamera.transform;
 			rewardScreen.RewardType = RewardScreen.RewardTypes.Vehicle;
 			rewardScreen.transform.localPosition = new Vector3(0,3.0f,5);

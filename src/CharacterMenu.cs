@@ -94,7 +94,7 @@ public class CharacterMenu : MonoBehaviour {
 	/// </summary>
 	AutoController createCharacter(AutoController character, Transform transfrom, float x = 0 ) {
 
-		var autoController = Instantiate(character, new Vector3 (x, 0, 0), Quaternion.identity) as AutoController;
+		var autoController = Instantiate(character, new Vector3 (x, 0, 0), Quaternion.identity);
 		autoController.gameObject.transform.parent = transfrom;
 		autoController.GetComponent<Rigidbody>().useGravity = false;
 		autoController.gameObject.SetLayerRecursively(LayerMask.NameToLayer("Gui"));

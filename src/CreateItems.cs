@@ -68,7 +68,7 @@ public class CreateItems : MonoBehaviour {
 					}
 
 
-					var rewardScreen = Instantiate(rewardScreenPrefab, Vector3.zero, Quaternion.identity) as RewardScreen;
+					var rewardScreen = Instantiate(rewardScreenPrefab, Vector3.zero, Quaternion.identity);
 					rewardScreen.transform.parent = GUICamera.transform;
 					rewardScreen.transform.localPosition = new Vector3(0, 3, 5);
 					rewardScreen.PresentOpenedEvent += () => { ItemsFound=0; AddItems(); };
@@ -117,7 +117,7 @@ public class CreateItems : MonoBehaviour {
 		while(Physics.CheckSphere(pos, 0.4f) || !Physics.Raycast(pos, -Vector3.up, 1.0f))
 			pos = new Vector3(UnityEngine.Random.Range(minPos.x, maxPos.x), 0.7f, UnityEngine.Random.Range(minPos.z, maxPos.z));
 
-		var item = Instantiate(prefab, pos, prefab.transform.rotation) as Item;
+		var item = Instantiate(prefab, pos, prefab.transform.rotation);
 		item.itemSound = coinSound;
 		item.particleEffect = effect;
 		item.transform.parent = gameObject.transform;

@@ -1256,7 +1256,7 @@ public class PanelLiner
 		
 		// Renderer bounds are in world units, so the measured width depends on the panel's scale
 		// in the scene, not only on its character count.
-		width = Mathf.Max(width, ((Component)tmesh0).GetComponent<Renderer>().bounds.size.x);
+		width = Mathf.Max(width, tmesh0.GetComponent<Renderer>().bounds.size.x);
 		
 		tmesh0.text = tmesh1.text;
 	}

@@ -31,7 +31,7 @@ public class Item : MonoBehaviour {
 
 
 
-			particles = Instantiate (particleEffect, this.gameObject.transform.position, transform.rotation) as ParticleSystem;
+			particles = Instantiate (particleEffect, this.gameObject.transform.position, transform.rotation);
 			particles.gameObject.layer = LayerMask.NameToLayer ("items");
 			particles.Play ();
 

@@ -34,7 +34,7 @@ public class Present : MonoBehaviour {
 		// Stops all iTweens, not only this object's.
 		iTween.Stop ();
 
-		ParticleSystem particles = Instantiate (openParticle, this.gameObject.transform.position, transform.rotation) as ParticleSystem;
+		ParticleSystem particles = Instantiate (openParticle, this.gameObject.transform.position, transform.rotation);
 		particles.gameObject.layer = LayerMask.NameToLayer ("Gui");
 
 		particles.Play ();

@@ -285,7 +285,7 @@ public class Prize
     public void init(int i)
     {
         this.id = i;
-        this.go = MonoBehaviour.Instantiate(Scoring.prizefab) as GameObject;
+        this.go = MonoBehaviour.Instantiate(Scoring.prizefab);
         this.tmesh = go.GetComponentInChildren<TextMesh>();
         this.go.name = "Prize" + (i+1).ToString("00");
         this.go.transform.parent = Scoring.parent.transform;

@@ -259,7 +259,7 @@ public class SmokeItem
     {
         this.id = i;
         
-        this.go = MonoBehaviour.Instantiate(prefab) as GameObject;
+        this.go = MonoBehaviour.Instantiate(prefab);
             this.go.name = prefix + (i + 1).ToString("000");
             this.go.transform.parent = parent.transform;
 
