@@ -374,8 +374,7 @@ public class AutoController : MonoBehaviour
     {
         Vector3 vector = mainCam.ScreenToViewportPoint(spos);
         vector.z = 1f;
-        Vector3 vdev = guiCam.ViewportToWorldPoint(vector);
-        return vdev;
+        return guiCam.ViewportToWorldPoint(vector);
     }
 
     //--------------------------------------------------------------------------
@@ -581,8 +580,7 @@ if (ad > 0f) {
         // still be reached.
         float qmax = (spmax - speed) / spmax;
         float quotient = diffSign ? qmax : Mathf.Clamp(qmax, 0f, 0.4f);
-        float v = spmax*delta*time*quotient;
-        return v;
+        return spmax*delta*time*quotient;
     }
 
     void addTouchForeSpeed()

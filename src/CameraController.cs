@@ -35,8 +35,7 @@ public class CameraController : MonoBehaviour
 
     private Vector3 getRotateToPoint ()
     {
-        Vector3 rotVec = this.trackObject.position + Vector3.up * 0.6f;
-        return rotVec;
+        return this.trackObject.position + Vector3.up * 0.6f;
     }
 
     private Vector3 getMoveToPoint ()

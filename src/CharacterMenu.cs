@@ -111,10 +111,9 @@ public class CharacterMenu : MonoBehaviour {
 	/// </summary>
 	AutoController getCharacter(string name) {
 
-		var character = characters.Find((AutoController a) => { 
+		return characters.Find((AutoController a) => { 
 			return a.name.Replace ("(Clone)", string.Empty) == name;
 		});
-		return character;
 
 	}
 

@@ -162,9 +162,7 @@ public class DecoController : MonoBehaviour
         float fdist = Random.Range(24f, 29f);
         Vector3 vpos = t.position + t.forward * fdist;
         dposition = vpos;
-        bool isGround = isGroundBelow(vpos);
-
-        return isGround;
+        return isGroundBelow(vpos);
     }
 
     bool isGroundBelow (Vector3 pos)
@@ -173,9 +171,7 @@ public class DecoController : MonoBehaviour
         // point.
         Ray ray = new Ray(pos + Vector3.up * 50, Vector3.down);
 
-        bool grayhit = Physics.Raycast(ray, out drayhit, 100f, LayerMasks.iGroundOnly);
-
-        return grayhit;          
+        return Physics.Raycast(ray, out drayhit, 100f, LayerMasks.iGroundOnly);
     }
 
     int findFreeDecorator ()

@@ -778,9 +778,7 @@ public class GuiPanel
 	{
 		hconCheck();
 
-		int result = (int)hcon.getLevelLeapCosts(type);
-
-		return result;
+		return (int)hcon.getLevelLeapCosts(type);
 	}
 	
 	public bool gotLevel()

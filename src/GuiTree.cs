@@ -168,8 +168,7 @@ public class GuiTree {
         Vector3 v = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         Vector3 r = gd.mainCamera.ScreenToViewportPoint(v);
         r.z = 1f;
-        Vector3 t = gd.guiCamera.ViewportToWorldPoint(r);
-        return t;
+        return gd.guiCamera.ViewportToWorldPoint(r);
     }
 
     /// <summary>

@@ -105,8 +105,7 @@ public class HomeProtection : HomeProperty
 		// gives a negative value.
 		LevelInfo cur = levelInfo[this.level];
 		LevelInfo sel = levelInfo[select.level];
-		float diff = sel.price - cur.price;
-		return diff;
+		return sel.price - cur.price;
 	}
 }
 

@@ -64,8 +64,6 @@ public class ObjectLoader
 	public static PanelLiner loadLiner( GameObject go )
 	{
 		// A lone liner always takes index 0.
-		PanelLiner pl = new PanelLiner( go, 0 );
-		
-		return pl;
+		return new PanelLiner( go, 0 );
 	}
 }

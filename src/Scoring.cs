@@ -135,8 +135,7 @@ public class Scoring
     {
         Vector3 vpos = mainCam.WorldToViewportPoint(wpos);
         vpos.z = 1f;
-        Vector3 spos = guiCam.ViewportToWorldPoint(vpos);
-        return spos;
+        return guiCam.ViewportToWorldPoint(vpos);
     }
 
     #endregion
