@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Per-frame action flags; mapInputs only ORs flags in, so clear must run each frame or they stay
+/// Per-frame action flags; mapInputs only sets flags, so clear must run each frame or they stay
 /// set.
 /// </summary>
 public class AutoActions
@@ -56,37 +56,35 @@ public class AutoActions
   //---------------------
   public void mapInputs()
   {
-    var ac = true;
-
     // Arrows and keypad 8/5/4/6 map to the same action; these stay set for as long as the key is
     // held.
     if(Input.GetKey(KeyCode.UpArrow   ) |
-       Input.GetKey(KeyCode.Keypad8   )) arrowU.down |= ac;
+       Input.GetKey(KeyCode.Keypad8   )) arrowU.down = true;
     if(Input.GetKey(KeyCode.DownArrow ) |
-       Input.GetKey(KeyCode.Keypad5   )) arrowD.down |= ac;   
+       Input.GetKey(KeyCode.Keypad5   )) arrowD.down = true;   
     if(Input.GetKey(KeyCode.LeftArrow ) |
-       Input.GetKey(KeyCode.Keypad4   )) arrowL.down |= ac;   
+       Input.GetKey(KeyCode.Keypad4   )) arrowL.down = true;   
     if(Input.GetKey(KeyCode.RightArrow) |
-       Input.GetKey(KeyCode.Keypad6   )) arrowR.down |= ac;
+       Input.GetKey(KeyCode.Keypad6   )) arrowR.down = true;
 
     // down is set only on the frame the key is pressed, while hold is set on every frame it stays
     // held.
-    if(Input.GetKeyDown(KeyCode.A)) keyA.down |= ac;
-    if(Input.GetKeyDown(KeyCode.N)) keyN.down |= ac;
-    if(Input.GetKeyDown(KeyCode.L)) keyL.down |= ac;
-    if(Input.GetKeyDown(KeyCode.R)) keyR.down |= ac;
-    if(Input.GetKeyDown(KeyCode.C)) keyC.down |= ac;
-    if(Input.GetKeyDown(KeyCode.D)) keyD.down |= ac;
-    if(Input.GetKeyDown(KeyCode.E)) keyE.down |= ac;
+    if(Input.GetKeyDown(KeyCode.A)) keyA.down = true;
+    if(Input.GetKeyDown(KeyCode.N)) keyN.down = true;
+    if(Input.GetKeyDown(KeyCode.L)) keyL.down = true;
+    if(Input.GetKeyDown(KeyCode.R)) keyR.down = true;
+    if(Input.GetKeyDown(KeyCode.C)) keyC.down = true;
+    if(Input.GetKeyDown(KeyCode.D)) keyD.down = true;
+    if(Input.GetKeyDown(KeyCode.E)) keyE.down = true;
 
-    if(Input.GetKey(KeyCode.A)) keyA.hold |= ac;
-    if(Input.GetKey(KeyCode.N)) keyN.hold |= ac;
-    if(Input.GetKey(KeyCode.L)) keyL.hold |= ac;
-    if(Input.GetKey(KeyCode.R)) keyR.hold |= ac;
-    if(Input.GetKey(KeyCode.C)) keyC.hold |= ac;
-    if(Input.GetKey(KeyCode.D)) keyD.hold |= ac;
-    if(Input.GetKey(KeyCode.E)) keyE.hold |= ac;
+    if(Input.GetKey(KeyCode.A)) keyA.hold = true;
+    if(Input.GetKey(KeyCode.N)) keyN.hold = true;
+    if(Input.GetKey(KeyCode.L)) keyL.hold = true;
+    if(Input.GetKey(KeyCode.R)) keyR.hold = true;
+    if(Input.GetKey(KeyCode.C)) keyC.hold = true;
+    if(Input.GetKey(KeyCode.D)) keyD.hold = true;
+    if(Input.GetKey(KeyCode.E)) keyE.hold = true;
 
-    if(Input.GetKeyDown(KeyCode.Escape)) keyEsc.down |= ac;
+    if(Input.GetKeyDown(KeyCode.Escape)) keyEsc.down = true;
   }
 }

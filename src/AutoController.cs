@@ -281,7 +281,6 @@ public class AutoController : MonoBehaviour
 
     void feedAutoCruiseActions()
     {
-        bool t = true;
         if (goal.road == null) return;
 
         float signDrift = drift.now;
@@ -290,7 +289,7 @@ public class AutoController : MonoBehaviour
         // Autocruise only throttles while the goal is within about 53 degrees of sideways, and
         // steers in proportion to the drift, adding to turnAuto rather than turn.speed so damping
         // does not act on it.
-        if (absDrift < 0.6f) actions.arrowU.down |= t;
+        if (absDrift < 0.6f) actions.arrowU.down = true;
         // turnAuto is added to the rotation in moveGameObject and cleared with the actions each
         // frame.
         if (absDrift > 0f) actions.turnAuto += signDrift * turn.limit.y * 1.6f;
@@ -381,8 +380,6 @@ public class AutoController : MonoBehaviour
 
     public void addPointerActions(AutoPointer ap, Camera mainCam, Camera guiCam)
     {
-        bool t = true;
-
         if (ap.state == AutoPointerState.Stay)
         {
 Vector2 v1 = -(ap.joy.s1 - ap.joy.s0);
@@ -393,7 +390,7 @@ float dd = Vector3.Dot(v2.normalized, v1.normalized);
 float ad = Mathf.Abs(dd);
 if (ad > 0f) {
 	actions.turnAuto += dd * turn.limit.y * 1f;
-    turn.agile |= t;
+    turn.agile = true;
 }
             if (Game.Controls.fingersUsed == 1)
             {
@@ -475,7 +472,6 @@ if (ad > 0f) {
 
     public void synchronizeSpeeds(AutoPointer ap, GuiSpeedometer sm)
     {
-        bool t = true;
         // PositiveInfinity marks "no target this frame", as set in clearMotions.
         bool usePointer = ap.speedAim != float.PositiveInfinity;
         bool useSpeedom = sm.speedAim != float.PositiveInfinity;
@@ -483,19 +479,19 @@ if (ad > 0f) {
         if (Game.Controls.fingersUsed == 1){
 			if (usePointer) {
 				fore.speedAim = ap.speedAim;
-				fore.agile |= t;
+				fore.agile = true;
 				// The speedometer shows speeds ten times the internal value, so the pointer target
 				// is scaled up and the speedometer target scaled down.
 				sm.speedAim = ap.speedAim * 10f;
 			}
 			if (!usePointer && useSpeedom) {
 				fore.speedAim = sm.speedAim / 10f;
-				fore.agile |= t;
+				fore.agile = true;
 			} 
         }
         else if (Game.Controls.fingersUsed == 2 && useSpeedom) {
             fore.speedAim = sm.speedAim / 10f;
-            fore.agile |= t;
+            fore.agile = true;
         }
         sm.speedAc = fore.speed * 10f;
     }
@@ -504,7 +500,6 @@ if (ad > 0f) {
 
     public void executeActions()
     {
-        bool t = true;
         // Driving keys only change forward speed while at least one wheel ray hits; steering still
         // works in the air.
         bool onGround = contacts.wheel.x + contacts.wheel.y > 0f;
@@ -514,24 +509,24 @@ if (ad > 0f) {
 			if (onGround) {
 	            if (actions.arrowU.down) {
 	                fore.speed += accelerate(fore.speed, fore.limit.y*1.01f, 0.04f);
-	                fore.agile |= t;
+	                fore.agile = true;
 	                devs.engine.pedal = 1f;
 	            }
 	
 	            if (actions.arrowD.down) {
 	                fore.speed += accelerate(fore.speed, fore.limit.x*1.01f, 0.05f);
-	                fore.agile |= t;
+	                fore.agile = true;
 	                devs.brakes.pedal = 1f;
 	            }
 			}
             if (actions.arrowL.down) {
                 turn.speed += accelerate(turn.speed, turn.limit.x*1.05f, 0.07f);
-                turn.agile |= t;
+                turn.agile = true;
             }
 
             if (actions.arrowR.down) {
                 turn.speed += accelerate(turn.speed, turn.limit.y*1.05f, 0.07f);
-                turn.agile |= t;
+                turn.agile = true;
             }
         }
         if (actions.keyA.down) devs.autoCruise = !devs.autoCruise;

@@ -466,9 +466,8 @@ public class GuiController: MonoBehaviour {
 	}
 	
 	void addInputs_onePointer(AutoActions actions, bool down, bool hold, Vector3 spos) {
-		// Flags are ORed in so that a second pointer or the mouse can only set actions, never
-		// clear one set earlier in the same frame.
-		bool cn = true;
+		// Flags are only ever set here, so a second pointer or the mouse can never clear one set
+		// earlier in the same frame.
 		if (down) {
 			ObjectMaster.selectHitCast(spos);
 		}
@@ -521,19 +520,19 @@ public class GuiController: MonoBehaviour {
 				if (HandleInputs == false) return;
 			
 				if (down) {
-					if (t0) actions.keyEsc.down = actions.keyEsc.down || cn;
-					if (t1) actions.keyA.down = actions.keyA.down || cn;
-					if (t2) actions.keyN.down = actions.keyN.down || cn;
-					if (t3) actions.keyL.down = actions.keyL.down || cn;
-					if (t4) actions.keyR.down = actions.keyR.down || cn;
-					if (t5) actions.keyC.down = actions.keyC.down || cn;
-					if (t6) actions.keyD.down = actions.keyD.down || cn;
-					if (t7) actions.keyE.down = actions.keyE.down || cn;
+					if (t0) actions.keyEsc.down = true;
+					if (t1) actions.keyA.down = true;
+					if (t2) actions.keyN.down = true;
+					if (t3) actions.keyL.down = true;
+					if (t4) actions.keyR.down = true;
+					if (t5) actions.keyC.down = true;
+					if (t6) actions.keyD.down = true;
+					if (t7) actions.keyE.down = true;
 					if (t13) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
 					if (t15) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
 
 					if (t8x) {
-						actions.nav.down = actions.nav.down || cn;
+						actions.nav.down = true;
 						// The wheel keeps the latest pointer position so steering can follow a
 						// drag.
 						actions.nav.spos = spos;
@@ -548,15 +547,15 @@ public class GuiController: MonoBehaviour {
 				}
 				
 				if (hold) {
-					if (t1) actions.keyA.hold = actions.keyA.hold || cn;
-					if (t2) actions.keyN.hold = actions.keyN.hold || cn;
-					if (t3) actions.keyL.hold = actions.keyL.hold || cn;
-					if (t4) actions.keyR.hold = actions.keyR.hold || cn;
-					if (t5) actions.keyC.hold = actions.keyC.hold || cn;
-					if (t6) actions.keyD.hold = actions.keyD.hold || cn;
-					if (t7) actions.keyE.hold = actions.keyE.hold || cn;
+					if (t1) actions.keyA.hold = true;
+					if (t2) actions.keyN.hold = true;
+					if (t3) actions.keyL.hold = true;
+					if (t4) actions.keyR.hold = true;
+					if (t5) actions.keyC.hold = true;
+					if (t6) actions.keyD.hold = true;
+					if (t7) actions.keyE.hold = true;
 					if (t8x) {
-						actions.nav.hold = actions.nav.hold || cn;
+						actions.nav.hold = true;
 						actions.nav.spos = spos;
 					}
 					// Only one arrow is taken per pointer, in the order up, down, left, right;
