@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Holds three text rows under the vehicle's banner; only type 1 rotates text, and only when
-/// enabled.
+/// Holds three text rows under the vehicle's banner; only the ThreeLiner type rotates text, and
+/// only when enabled.
 /// </summary>
 [Serializable]
 public class AutoBanner
@@ -54,7 +54,7 @@ public class AutoBanner
 
     switch(type)
     {
-      case 1:
+      case AutoBannerType.ThreeLiner:
       // With interval 5 the text changes at most once every 5 seconds of game time.
       if(Time.time - timestamp >= interval)
       {
@@ -103,7 +103,7 @@ public class AutoBanner
         // enabled must already be true here, or the banner stays at type 0 and never rotates.
         if(valid & enabled)
         {
-          type     = 1;
+          type     = AutoBannerType.ThreeLiner;
           interval = 5;
           timestamp = Time.time;
         }

@@ -328,7 +328,7 @@ public class AutoController : MonoBehaviour
 	            ap.joy.s1 = aa.nav.spos;
 	            float dx = ap.joy.s1.x - ap.joy.s0.x;
 	            float dy = ap.joy.s1.y - ap.joy.s0.y;
-	            float ang = Mathf.Atan2(dy, dx) * 180f / 3.1415927f + 90f;
+	            float ang = Mathf.Atan2(dy, dx) * 180f / Mathf.PI + 90f;
 	            ap.joy.g2.transform.eulerAngles = new Vector3(0f, 0f, ang);
             updatePointerGobs(ap, mainCam, guiCam, true);
 	    }

@@ -357,7 +357,7 @@ public class AutoTimer
 	public void setGate( int i, float pos, int dir ){
 		
 		// Indices outside 0..8 are ignored.
-		if( i >= 0 & i < 9 ) gate[ i ].set( pos, dir );
+		if( i >= 0 & i < gate.Length ) gate[ i ].set( pos, dir );
 	}
 	public void move(){
 		
@@ -366,7 +366,7 @@ public class AutoTimer
 	}
 	public void update(){
 		
-		for( int i = 0; i < 9; i++ ) gate[ i ].update( value );
+		for( int i = 0; i < gate.Length; i++ ) gate[ i ].update( value );
 	}
 }
 public struct AutoTimerGate 

@@ -33,7 +33,7 @@ public class HomeProperty
 	{
 		select = new HomeSelect(this);
 		levelInfo = new LevelInfo[4];
-		for (int p = 0; p < 4; p++) {
+		for (int p = 0; p < levelInfo.Length; p++) {
 			levelInfo[p] = new LevelInfo();
 		}
 	}
@@ -46,7 +46,7 @@ public class HomeProperty
 	{
 		int p = 0;
 		string[] line;
-		for (p = 0; p < 4; p++) {
+		for (p = 0; p < levelInfo.Length; p++) {
 			line = costs[p].Split(new char[]{','});
 			levelInfo[p].price = float.Parse(line[0], CultureInfo.InvariantCulture);
 			levelInfo[p].percent = float.Parse(line[1], CultureInfo.InvariantCulture);
