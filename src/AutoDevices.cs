@@ -217,18 +217,18 @@ public class AutoEngine
 		// held to 0.7..1.
 		var voi = gas & !lim ? 1.0f : -0.40f;
 
-		var idelV = Mathf.Clamp( d.engine.volume + voi * dt, 0.7f, 1.0f );
-		var idelP = Mathf.Clamp( d.engine.pitch + inc * dt, 1.0f, 1.2f );
+		var idleV = Mathf.Clamp( d.engine.volume + voi * dt, 0.7f, 1.0f );
+		var idleP = Mathf.Clamp( d.engine.pitch + inc * dt, 1.0f, 1.2f );
 		var driveV = Mathf.Clamp( spe, 0f, 1f );
 		var driveP = Mathf.Clamp( spe, 0f, 1f ) * 0.3f + 1f;
 		
-		motorIdling.volume = s * idelV * 0.55f;
-		motorIdling.pitch = idelP;
+		motorIdling.volume = s * idleV * 0.55f;
+		motorIdling.pitch = idleP;
 		motorDriving.volume = s * driveV * 0.35f;
 		motorDriving.pitch = driveP;
 		
-		d.engine.volume = idelV;
-		d.engine.pitch = idelP;
+		d.engine.volume = idleV;
+		d.engine.pitch = idleP;
 		
 		//---braking---
 		var brk = d.brakes.pedal > 0f;

@@ -52,7 +52,7 @@ public class CameraController : MonoBehaviour
         Vector3 moveToPoint = t2.position + Vector3.up * 1.2f + moveDirection * this.movRangeMin;
 
         // sicher stellen dass die Kamera nicht ins Terrain geht
-        moveToPoint.y = Mathf.Max (moveToPoint.y, this.getTerrainHeigth (t1.transform.position) + 0.5f);
+        moveToPoint.y = Mathf.Max (moveToPoint.y, this.getTerrainHeight (t1.transform.position) + 0.5f);
 
         return moveToPoint;
     }
@@ -75,7 +75,7 @@ public class CameraController : MonoBehaviour
         moveFrom += rotatevec * (rotatedist - 1.50f) * Time.deltaTime * 1.833f * 2f;
 
         // 3. make sure: Camera-Position is ok
-        float camLimit = Mathf.Max (trackObject.position.y + 1f, this.getTerrainHeigth (moveFrom) + 0.5f);
+        float camLimit = Mathf.Max (trackObject.position.y + 1f, this.getTerrainHeight (moveFrom) + 0.5f);
         moveFrom.y = Mathf.Max (moveFrom.y, camLimit);
 
         // 4. Write back the move-Position 
@@ -100,7 +100,7 @@ public class CameraController : MonoBehaviour
         this.rotateToSpeed = this.rotSpeed;
     }
 
-    private float getTerrainHeigth (Vector3 pos)
+    private float getTerrainHeight (Vector3 pos)
     {
         Ray ray = new Ray (pos, Vector3.down);
         RaycastHit hit = new RaycastHit ();

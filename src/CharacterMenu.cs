@@ -92,10 +92,10 @@ public class CharacterMenu : MonoBehaviour {
 	/// Builds a display-only preview: no gravity, on the Gui layer, scaled up 100x and turned to
 	/// face the camera.
 	/// </summary>
-	AutoController createCharacter(AutoController character, Transform transfrom, float x = 0 ) {
+	AutoController createCharacter(AutoController character, Transform parent, float x = 0 ) {
 
 		var autoController = Instantiate(character, new Vector3 (x, 0, 0), Quaternion.identity);
-		autoController.gameObject.transform.parent = transfrom;
+		autoController.gameObject.transform.parent = parent;
 		autoController.GetComponent<Rigidbody>().useGravity = false;
 		autoController.gameObject.SetLayerRecursively(LayerMask.NameToLayer("Gui"));
 		autoController.transform.localPosition = new Vector3(x, 0, -150f);

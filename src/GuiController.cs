@@ -478,26 +478,26 @@ public class GuiController: MonoBehaviour {
 			Collider col = hitInfo.collider;
 			
 			if (hit) {
-				bool t0 = col.CompareTag("IconX");
-				bool t1 = col.CompareTag("IconA");
-				bool t2 = col.CompareTag("IconN");
-				bool t3 = col.CompareTag("IconL");
-				bool t4 = col.CompareTag("IconR");
-				bool t5 = col.CompareTag("IconC");
-				bool t6 = col.CompareTag("IconD");
-				bool t7 = col.CompareTag("IconE");
-				bool t8x = col.CompareTag("SteeringWheel");
-				bool t9 = col.CompareTag("IconObject");
-				bool t10 = col.CompareTag("ScalePiv1");
-				bool t11 = col.CompareTag("ScalePiv2");
-				bool t12 = col.CompareTag("ScalePiv3");
-				bool t13 = col.CompareTag("Present");
-				bool t14 = col.CompareTag("Car");
-				bool t15 = col.CompareTag("CarGift");
-				bool t16 = col.CompareTag("uparrow");
-				bool t17 = col.CompareTag("downarrow");
-				bool t18 = col.CompareTag("leftarrow");
-				bool t19 = col.CompareTag("rightarrow");
+				bool hitIconX = col.CompareTag("IconX");
+				bool hitIconA = col.CompareTag("IconA");
+				bool hitIconN = col.CompareTag("IconN");
+				bool hitIconL = col.CompareTag("IconL");
+				bool hitIconR = col.CompareTag("IconR");
+				bool hitIconC = col.CompareTag("IconC");
+				bool hitIconD = col.CompareTag("IconD");
+				bool hitIconE = col.CompareTag("IconE");
+				bool hitSteeringWheel = col.CompareTag("SteeringWheel");
+				bool hitIconObject = col.CompareTag("IconObject");
+				bool hitScalePiv1 = col.CompareTag("ScalePiv1");
+				bool hitScalePiv2 = col.CompareTag("ScalePiv2");
+				bool hitScalePiv3 = col.CompareTag("ScalePiv3");
+				bool hitPresent = col.CompareTag("Present");
+				bool hitCar = col.CompareTag("Car");
+				bool hitCarGift = col.CompareTag("CarGift");
+				bool hitUpArrow = col.CompareTag("uparrow");
+				bool hitDownArrow = col.CompareTag("downarrow");
+				bool hitLeftArrow = col.CompareTag("leftarrow");
+				bool hitRightArrow = col.CompareTag("rightarrow");
 			
 				Debug.Log("Input Detected: Down or Hold on tag = " + col.tag);
 			
@@ -505,40 +505,40 @@ public class GuiController: MonoBehaviour {
 				GuiSpeedometer spm = speedometer;
 				// Dragging on a speedometer segment sets the aim needle even when HandleInputs is
 				// false, because that check comes later.
-				if (t10) spm.setSpeedAim(spos, spm.pivots[0], spm.pivots[1], 0, 0, 0);
-				if (t11) spm.setSpeedAim(spos, spm.pivots[2], spm.pivots[3], 50, 90, 10);
-				if (t12) spm.setSpeedAim(spos, spm.pivots[4], spm.pivots[5], 70, 0, 0);
+				if (hitScalePiv1) spm.setSpeedAim(spos, spm.pivots[0], spm.pivots[1], 0, 0, 0);
+				if (hitScalePiv2) spm.setSpeedAim(spos, spm.pivots[2], spm.pivots[3], 50, 90, 10);
+				if (hitScalePiv3) spm.setSpeedAim(spos, spm.pivots[4], spm.pivots[5], 70, 0, 0);
 
 
 				// Presents and cars get their message on every down or hold frame, before the
 				// HandleInputs check.
-				if (t13) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
-				if (t14) col.transform.parent.parent.SendMessage("CarTouched", 0, SendMessageOptions.DontRequireReceiver);
+				if (hitPresent) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
+				if (hitCar) col.transform.parent.parent.SendMessage("CarTouched", 0, SendMessageOptions.DontRequireReceiver);
 			
 				// When HandleInputs is false, key, wheel and icon actions are dropped but gauge
 				// and touch messages above still fire.
 				if (HandleInputs == false) return;
 			
 				if (down) {
-					if (t0) actions.keyEsc.down = true;
-					if (t1) actions.keyA.down = true;
-					if (t2) actions.keyN.down = true;
-					if (t3) actions.keyL.down = true;
-					if (t4) actions.keyR.down = true;
-					if (t5) actions.keyC.down = true;
-					if (t6) actions.keyD.down = true;
-					if (t7) actions.keyE.down = true;
-					if (t13) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
-					if (t15) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
+					if (hitIconX) actions.keyEsc.down = true;
+					if (hitIconA) actions.keyA.down = true;
+					if (hitIconN) actions.keyN.down = true;
+					if (hitIconL) actions.keyL.down = true;
+					if (hitIconR) actions.keyR.down = true;
+					if (hitIconC) actions.keyC.down = true;
+					if (hitIconD) actions.keyD.down = true;
+					if (hitIconE) actions.keyE.down = true;
+					if (hitPresent) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
+					if (hitCarGift) col.transform.SendMessage("touched", 0, SendMessageOptions.DontRequireReceiver);
 
-					if (t8x) {
+					if (hitSteeringWheel) {
 						actions.nav.down = true;
 						// The wheel keeps the latest pointer position so steering can follow a
 						// drag.
 						actions.nav.spos = spos;
 					}
 					
-					if (t9) {
+					if (hitIconObject) {
 						Debug.Log("GuiCon.: iconDia was Hit");
 						Debug.Log("GuiCon.: ObjectMaster.oi.type = " + ObjectMaster.oi.type);
 						if (ObjectMaster.oi.type == ObjectType.Home) gd.startDialog(ObjectType.Home, iconObjectGo);
@@ -547,23 +547,23 @@ public class GuiController: MonoBehaviour {
 				}
 				
 				if (hold) {
-					if (t1) actions.keyA.hold = true;
-					if (t2) actions.keyN.hold = true;
-					if (t3) actions.keyL.hold = true;
-					if (t4) actions.keyR.hold = true;
-					if (t5) actions.keyC.hold = true;
-					if (t6) actions.keyD.hold = true;
-					if (t7) actions.keyE.hold = true;
-					if (t8x) {
+					if (hitIconA) actions.keyA.hold = true;
+					if (hitIconN) actions.keyN.hold = true;
+					if (hitIconL) actions.keyL.hold = true;
+					if (hitIconR) actions.keyR.hold = true;
+					if (hitIconC) actions.keyC.hold = true;
+					if (hitIconD) actions.keyD.hold = true;
+					if (hitIconE) actions.keyE.hold = true;
+					if (hitSteeringWheel) {
 						actions.nav.hold = true;
 						actions.nav.spos = spos;
 					}
 					// Only one arrow is taken per pointer, in the order up, down, left, right;
 					// arrows are set as down while held.
-					if (t16) actions.arrowU.down = true;
-					else if (t17) actions.arrowD.down = true;
-					else if (t18) actions.arrowL.down = true;
-					else if (t19) actions.arrowR.down = true;
+					if (hitUpArrow) actions.arrowU.down = true;
+					else if (hitDownArrow) actions.arrowD.down = true;
+					else if (hitLeftArrow) actions.arrowL.down = true;
+					else if (hitRightArrow) actions.arrowR.down = true;
 				}
 			}
 		}

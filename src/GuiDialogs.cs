@@ -258,12 +258,12 @@ public class GuiDialogs : UnityEngine.MonoBehaviour {
         if (down)
         {
             RaycastHit hit;
-            bool didntHitNothing = Physics.Raycast(guiCamera.ScreenPointToRay(spos), out hit, 2.0f);
+            bool hitSomething = Physics.Raycast(guiCamera.ScreenPointToRay(spos), out hit, 2.0f);
             // hit is read before the hit check, so col is null on a miss and must only be used
             // inside the branch.
             Collider col = hit.collider;
 
-            if (didntHitNothing)
+            if (hitSomething)
             {
                 // ButtonInfo, and other fields:
                 ButtonInfo bin = col.gameObject.GetComponent<ButtonInfo>();

@@ -152,11 +152,11 @@ public class HomeMaintenance : HomeProperty
 	public float getLevelLeapCosts(){
 		LevelInfo cur = levelInfo[this.level];
 		LevelInfo sel = levelInfo[select.level];
-		float drice = sel.price - cur.price;
+		float dprice = sel.price - cur.price;
 		float diffa = select.percent - (float)this.percent;
 		// Above 100 percent the percent difference is counted twice, so those steps cost more.
 		float diffb = select.percent > 100 ? (select.percent - (float)this.percent) : 0;
-		float diffe = drice + diffa + diffb;
+		float diffe = dprice + diffa + diffb;
 		// A negative result is zeroed only when level 0 is selected, so stepping down to the
 		// lowest level is free.
 		float factor = ( (diffe<0) & (select.level==0) ) ? 0.0f : 1.0f;
@@ -277,13 +277,13 @@ public class HomesMaster {
 
 	private static void initHomeControllers(){
 		// Only the direct children of "Homes" are scanned, not deeper descendants.
-		Transform roodt = ObjectLoader.findTransform("Homes");
-		if(roodt==null){
+		Transform root = ObjectLoader.findTransform("Homes");
+		if(root==null){
 			Debug.LogError("initHomeControllers() Root-GO not found");
 			return;
 		}
 		// A second call adds the same homes again, since hcons is never cleared.
-		foreach (Transform ct in roodt) {
+		foreach (Transform ct in root) {
 			HomeController c = ct.GetComponent<HomeController>();
 			if(c!=null){
 				c.init();

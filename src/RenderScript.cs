@@ -24,8 +24,8 @@ public class RenderScript : MonoBehaviour
     void Update()
     {
 
-        Vector3 o0 = renderQuad.transform.position + Vector3.down * 0.0f;
-        Vector3 target = mainCam.transform.position - o0;
+        Vector3 quadOrigin = renderQuad.transform.position + Vector3.down * 0.0f;
+        Vector3 target = mainCam.transform.position - quadOrigin;
         
         // Flattening to the ground plane keeps the render camera at the object's height while
         // facing the main camera's side.

@@ -61,9 +61,9 @@ public class RoadMap : MonoBehaviour {
 		// The grid starts at -60 with 10-unit quads; x=-55 maps to fx 0 and x=5 to fx 6.
 		int fx = Mathf.FloorToInt ((pos.x + 60f) / 10f);
 		int fz = Mathf.FloorToInt ((pos.z + 60f) / 10f);
-		bool ok1 = (fx >= 0 & fx < this.quadCx & fz >= 0 & fz < this.quadCz);
+		bool inGrid = (fx >= 0 & fx < this.quadCx & fz >= 0 & fz < this.quadCz);
 		// Row-major index; outside the grid it returns null and addNew skips.
-		return (ok1) ? this.quads [fz * this.quadCx + fx] : null;
+		return (inGrid) ? this.quads [fz * this.quadCx + fx] : null;
 	}
 
 	public void addNew (GameObject road, Vector3 pos)
