@@ -20,7 +20,7 @@ public class AudioController : MonoBehaviour {
 		Debug.Log ("AudioController.start () finished!");
 	}
 
-	// Z. Load Game-Objects (bereits im Editor per GameObject.Addcomponent zugefuegt)
+	// Load Game-Objects (bereits im Editor per GameObject.Addcomponent zugefuegt)
 	private bool loadGameObjects ()
 	{
 		bool check = true;

@@ -16,7 +16,7 @@ public class CameraController : MonoBehaviour
 
     public void updateFrame ()
     {
-        // Z.1 CameraController: follow Car, turn to Car
+        // CameraController: follow Car, turn to Car
         this.followCarSmooth ();
         this.decorator.updateFrame (this.mainCamera);
     }

@@ -107,7 +107,7 @@ public class ThreeLiners
 {
 	public string[,] items;
 	/// <summary>
-	/// item is never assigned here, so getItem needs it set before use.
+	/// A struct, so getItem writes its rows in place and hands back a copy.
 	/// </summary>
 	public ThreeLiner item;
 
