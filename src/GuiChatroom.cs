@@ -275,7 +275,7 @@ public class GuiBubbleSpeaker : GuiBubble {
 	
 	public void animateAlphas(float dt){
 		if(blend.on){
-			blend.move2(dt);
+			blend.moveUntilReached(dt);
 			setAlphas(blend.value);
 		}
 	}

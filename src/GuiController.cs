@@ -271,7 +271,7 @@ public class BubbleLine: BubbleComponent {
 	
 	public void animateTyping(float dt) {
 		if (tween.on) {
-			tween.move2(dt);
+			tween.moveUntilReached(dt);
 			showText();
 		}
 	}
@@ -345,7 +345,7 @@ public class BubbleTween {
 		value = Mathf.MoveTowards(value, aim, speed * dt);
 	}
 	
-	public void move2(float dt) {
+	public void moveUntilReached(float dt) {
 		value = Mathf.MoveTowards(value, aim, speed * dt);
 		// reached compares against the start side, so the tween works in either direction and
 		// stops exactly at aim.

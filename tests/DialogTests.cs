@@ -322,7 +322,7 @@ public class DialogRuleTests
 
 		BubbleTween b = new BubbleTween();
 		b.set(1, -0.4f, 1, true);
-		b.move2(1f); Assert.True(b.on);
-		b.move2(1f); Assert.False(b.on); Assert.Equal(-0.4f, b.value);
+		b.moveUntilReached(1f); Assert.True(b.on);
+		b.moveUntilReached(1f); Assert.False(b.on); Assert.Equal(-0.4f, b.value);
 	}
 }
